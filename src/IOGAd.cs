@@ -1,0 +1,18 @@
+public delegate void OGAdDelegate();
+public delegate void OGAdDelegateFail(string message);
+public delegate void OGAdDelegateReward(string type, double amount);
+
+/// <summary>
+/// What the game uses of the ads plug-in through TechMgr.Ad.
+/// </summary>
+public interface IOGAd
+{
+    bool HasVideo();
+    void ShowVideo();
+
+    OGAdDelegate OnVideoLoaded { get; set; }
+    OGAdDelegateFail OnVideoFailedToLoad { get; set; }
+    OGAdDelegate OnVideoOpening { get; set; }
+    OGAdDelegate OnVideoClosed { get; set; }
+    OGAdDelegateReward OnVideoRewarded { get; set; }
+}

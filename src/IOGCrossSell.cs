@@ -1,0 +1,6 @@
+/// <summary>
+/// The cross-sell plug-in. The game reaches it through its debug panel buttons only.
+/// </summary>
+public interface IOGCrossSell
+{
+}

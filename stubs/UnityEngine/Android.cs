@@ -1,0 +1,67 @@
+// Stand-in for Unity's Android bridge (AndroidJavaObject/Class) and TouchScreenKeyboard: calls are printed (engine not available).
+using System;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public class AndroidJavaObject
+    {
+        readonly string className;
+
+        public AndroidJavaObject(string className, params object[] args) : this(className, true)
+        {
+            Console.WriteLine("Java new " + className + Args(args));
+        }
+        private protected AndroidJavaObject(string className, bool quiet) { this.className = className; }
+
+        private protected static string Args(object[] args)
+        {
+            return "(" + string.Join(", ", args.Select(a => a is string s ? "\"" + s + "\"" : a is AndroidJavaObject j ? j.className : Convert.ToString(a))) + ")";
+        }
+
+        // The Java side answers nothing; an object-typed answer is a stand-in Java object, so that chained calls go on.
+        private protected T Answer<T>(string member, object[] args)
+        {
+            Console.WriteLine("Java " + className + "." + member + Args(args));
+            return typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject(member, true) : default(T);
+        }
+
+        public void Call(string methodName, params object[] args) { Answer<object>(methodName, args); }
+        public T Call<T>(string methodName, params object[] args) { return Answer<T>(methodName, args); }
+    }
+
+    public class AndroidJavaClass : AndroidJavaObject
+    {
+        public AndroidJavaClass(string className) : base(className, true) { }
+
+        public T GetStatic<T>(string fieldName) { return Answer<T>(fieldName, new object[0]); }
+        public T CallStatic<T>(string methodName, params object[] args) { return Answer<T>(methodName, args); }
+    }
+
+    public enum TouchScreenKeyboardType { Default = 0 }
+
+    public class TouchScreenKeyboard
+    {
+        static TouchScreenKeyboard last;
+
+        public string text { get; set; }
+        public bool done { get; private set; }
+
+        public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType keyboardType, bool autocorrection, bool multiline, bool secure, bool alert, string textPlaceholder)
+        {
+            Console.WriteLine("Keyboard open: " + text);
+            return last = new TouchScreenKeyboard { text = text };
+        }
+
+        /// <summary>Host: the user types text into the last opened keyboard and closes it.</summary>
+        public static void Submit(string text)
+        {
+            if (last == null) return;
+            last.text = text;
+            last.done = true;
+            last = null;
+        }
+
+        internal static void Clear() { last = null; }
+    }
+}
