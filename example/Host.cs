@@ -14,9 +14,57 @@ public class Host {
 	Dictionary<Text, string> shown = new Dictionary<Text, string>();
 
 	public void Start() {
-		new GameObject("GameMgr").AddComponent<GameMgr>();
+		GameMgr gameMgr = new GameObject("GameMgr").AddComponent<GameMgr>();
+		foreach (Core core in gameMgr.GetComponentsInChildren<Core>(true)) SetUpCore(core);
 		Engine.Step(1);
 		PrintChanges();
+	}
+
+	/// <summary>
+	/// What a scene would hold for each Core: the players' start spots and the ball-trail children
+	/// it looks up by name (a serve, From/To trails between the spots, Lose trails), with their frames.
+	/// </summary>
+	static void SetUpCore(Core core) {
+		core.ManACurPos = core.ManAHitPos = "A1";
+		core.ManBCurPos = core.ManBNextPos = "B1";
+		string[] a = { "A1", "A2", "A3" }, b = { "B1", "B2", "B3" };
+		AddTrail<BallTrail_From>(core, "FirstBallTrail", 24);
+		foreach (string bs in b) {
+			foreach (string aside in a) {
+				AddTrail<BallTrail_From>(core, "From-" + bs + "-" + aside, 24);
+				AddTrail<BallTrail_From>(core, "From-" + bs + "-" + aside + "-Slow", 24);
+				AddTrail<BallTrail_To>(core, "To-" + aside + "-" + bs, 20);
+				AddTrail<BallTrail_Lose>(core, "Lose-" + bs + "-" + aside, 12);
+				AddTrail<BallTrail_Lose>(core, "Lose-" + aside + "-" + bs, 12);
+			}
+		}
+	}
+
+	static void AddTrail<T>(Core core, string name, int frames) where T : Component {
+		GameObject trail = new GameObject(name + " Image");
+		trail.transform.SetParent(core.transform, false);
+		T component = trail.AddComponent<T>();
+		Sprite[] sequence = Enumerable.Range(0, frames).Select(i => Sprite.Create(new Texture2D(1, 1) { name = name + " " + i }, new Rect(0, 0, 1, 1), new Vector2(0f, 0f))).ToArray();
+		BallTrail_From from = component as BallTrail_From;
+		if (from != null) {
+			from.SpriteSequence = sequence;
+			from.TouchTableFrame = 8;
+			from.HitBackStartFrame = 14;
+			from.ChangeToLoseTrailFrame = 20;
+			from.HitBackEndFrame = 23;
+			from.TrailImage.enabled = false;
+		}
+		BallTrail_To to = component as BallTrail_To;
+		if (to != null) {
+			to.SpriteSequence = sequence;
+			to.TouchTableFrame = 12;
+			to.TrailImage.enabled = false;
+		}
+		BallTrail_Lose lose = component as BallTrail_Lose;
+		if (lose != null) {
+			lose.SpriteSequence = sequence;
+			lose.TrailImage.enabled = false;
+		}
 	}
 
 	public void Do(string line) {
@@ -60,8 +108,20 @@ public class Host {
 		}
 		ParameterInfo[] ps = method.GetParameters();
 		string[] values = ps.Length == 1 ? new[] { args } : args.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-		object[] converted = ps.Select((p, i) => i < values.Length ? Convert.ChangeType(values[i], p.ParameterType, CultureInfo.InvariantCulture) : p.DefaultValue).ToArray();
+		object[] converted = ps.Select((p, i) => i < values.Length ? ConvertArg(values[i], p.ParameterType) : p.DefaultValue).ToArray();
 		method.Invoke(method.IsStatic ? null : target, converted);
+	}
+
+	/// <summary>
+	/// A text argument as the parameter's type: an enum by name, a component by its type's name
+	/// (shown or hidden; "none" is null), else a plain conversion.
+	/// </summary>
+	static object ConvertArg(string value, Type type) {
+		if (type.IsEnum) return Enum.Parse(type, value, true);
+		if (typeof(Component).IsAssignableFrom(type)) {
+			return Engine.Roots.SelectMany(g => g.GetComponentsInChildren<Component>(true)).FirstOrDefault(c => c.GetType().Name == value);
+		}
+		return Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
 	}
 
 	void Tap(string label) {
@@ -101,7 +161,7 @@ public class Host {
 	void Show() {
 		foreach (var pair in Texts()) Console.WriteLine("  [text] " + PathOf(pair.Key.transform) + ": " + pair.Value);
 		foreach (Image image in Visible<Image>()) {
-			if (image.enabled && image.sprite != null) Console.WriteLine("  [image] " + PathOf(image.transform) + ": " + image.sprite.name);
+			if (image.enabled && image.sprite != null) Console.WriteLine("  [image] " + PathOf(image.transform) + ": " + (string.IsNullOrEmpty(image.sprite.name) ? "image " + image.sprite.rect.width + "x" + image.sprite.rect.height : image.sprite.name));
 		}
 	}
 }

@@ -970,7 +970,7 @@ public class ConcentrateModeScene : BaseScene
 		RoundCount = 0;
 		RivalModeModel.RemakeLevelGroupSequence();
 		BTCore.StopRun();
-		BTCore.StartRun(startNew: false);
+		BTCore.StartRun(false);
 		LeanTween.delayedCall(0.25f, (System.Action)delegate
 		{
 			ShowHitBtn(1f);
@@ -995,7 +995,7 @@ public class ConcentrateModeScene : BaseScene
 					Singleton<GameMgr>.Instance.SetCurScene(GameMgr.SceneEnum.ConcentrateModeScene);
 					Singleton<GameMgr>.Instance.canBack = true;
 				});
-				BTCore.StartRun(startNew: true);
+				BTCore.StartRun(true);
 				TouchPanel.raycastTarget = false;
 				GoLeftPanel.enabled = true;
 				// The 2.35 s lead before the timer and hit button matches Reset_EnterGame, so the
@@ -1243,7 +1243,7 @@ public class ConcentrateModeScene : BaseScene
 				{
 					Singleton<GameMgr>.Instance.canBack = true;
 				});
-				BTCore.StartRun(startNew: true);
+				BTCore.StartRun(true);
 				LeanTween.delayedCall(2.35f, (System.Action)delegate
 				{
 					StartCoroutine("ConcentrateTimeCount");

@@ -7,6 +7,11 @@ public delegate void OGAdDelegateReward(string type, double amount);
 /// </summary>
 public interface IOGAd
 {
+    void LoadBanner();
+    void ShowBanner();
+    void LoadInterstitial();
+    bool HasInterstitial();
+    void ShowInterstitial();
     bool HasVideo();
     void ShowVideo();
 

@@ -4,7 +4,6 @@ using UnityEngine.UI;
 using System.Collections;
 using System.Collections.Generic;
 using Firebase.Analytics;
-using Facebook.Unity;
 /// <summary>
 /// Endless inverted-controls table-tennis mode. It drives the rally through the core's animation
 /// events, speeds the ball up each round, and handles loss, retry, pause and best-score grading.

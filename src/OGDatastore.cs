@@ -36,7 +36,7 @@ public class OGDatastore
         }
 
         T loaded = new T();
-        string path = ModelPath<T>();
+        string path = ModelPath(typeof(T));
         if (File.Exists(path))
         {
             try
@@ -70,17 +70,32 @@ public class OGDatastore
     public void SaveModelToDisk<T>()
     {
         object model;
-        if (!models.TryGetValue(typeof(T), out model))
+        if (models.TryGetValue(typeof(T), out model))
         {
-            return;
+            Save(typeof(T), model);
         }
+    }
 
+    /// <summary>
+    /// Writes every model read or created so far (TechMgr does so when the app goes to the
+    /// background), so changes the plug-ins keep in memory, such as cross-sell views, are kept.
+    /// </summary>
+    public void SaveAllModelsToDisk()
+    {
+        foreach (KeyValuePair<Type, object> pair in models)
+        {
+            Save(pair.Key, pair.Value);
+        }
+    }
+
+    private void Save(Type type, object model)
+    {
         string text;
         if (OGKey.OGDatastoreSaveAsXml)
         {
             using (StringWriter writer = new StringWriter())
             {
-                new XmlSerializer(typeof(T)).Serialize(writer, model);
+                new XmlSerializer(type).Serialize(writer, model);
                 text = writer.ToString();
             }
         }
@@ -88,10 +103,10 @@ public class OGDatastore
         {
             text = JsonUtility.ToJson(model, true);
         }
-        File.WriteAllText(ModelPath<T>(), text);
+        File.WriteAllText(ModelPath(type), text);
         if (OGKey.EnableOGDatastoreCountLog)
         {
-            Debug.Log("[OGDatastore] Saved " + typeof(T).Name);
+            Debug.Log("[OGDatastore] Saved " + type.Name);
         }
     }
 
@@ -101,15 +116,15 @@ public class OGDatastore
     public void __DeleteModelFromDisk<T>()
     {
         models.Remove(typeof(T));
-        string path = ModelPath<T>();
+        string path = ModelPath(typeof(T));
         if (File.Exists(path))
         {
             File.Delete(path);
         }
     }
 
-    private string ModelPath<T>()
+    private string ModelPath(Type type)
     {
-        return Path.Combine(Application.persistentDataPath, typeof(T).Name + (OGKey.OGDatastoreSaveAsXml ? ".xml" : ".json"));
+        return Path.Combine(Application.persistentDataPath, type.Name + (OGKey.OGDatastoreSaveAsXml ? ".xml" : ".json"));
     }
 }

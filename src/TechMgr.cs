@@ -59,6 +59,10 @@ public static class TechMgr
             plugin._OnApplicationPause(pauseStatus);
         }
         Stats.OnApplicationPause(pauseStatus);
+        if (pauseStatus)
+        {
+            Datastore.SaveAllModelsToDisk();
+        }
     }
 
     private static T AddPlugin<T>(GameObject techObj) where T : BasePlugin

@@ -1,5 +1,7 @@
-// Stand-in for Unity's Android bridge (AndroidJavaObject/Class) and TouchScreenKeyboard: calls are printed (engine not available).
+// Stand-in for Unity's Android bridge (AndroidJavaObject/Class) and TouchScreenKeyboard: calls are printed, answers are what the host set (engine not available).
 using System;
+using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 
 namespace UnityEngine
@@ -19,12 +21,21 @@ namespace UnityEngine
             return "(" + string.Join(", ", args.Select(a => a is string s ? "\"" + s + "\"" : a is AndroidJavaObject j ? j.className : Convert.ToString(a))) + ")";
         }
 
-        // The Java side answers nothing; an object-typed answer is a stand-in Java object, so that chained calls go on.
+        static readonly Dictionary<string, string> answers = new Dictionary<string, string>();
+
+        /// <summary>Host: the Java side answers this call, written as printed (e.g. DetectGame("com.x")), with the value.</summary>
+        public static void SetAnswer(string call, string answer) { answers[call] = answer; }
+
+        // The Java side answers what the host set, else nothing; an object-typed answer is a stand-in Java object, so that chained calls go on.
         private protected T Answer<T>(string member, object[] args)
         {
-            Console.WriteLine("Java " + className + "." + member + Args(args));
+            string call = member + Args(args);
+            Console.WriteLine("Java " + className + "." + call);
+            if (answers.TryGetValue(call, out string answer)) return (T)Convert.ChangeType(answer, typeof(T), CultureInfo.InvariantCulture);
             return typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject(member, true) : default(T);
         }
+
+        internal static void ClearAnswers() { answers.Clear(); }
 
         public void Call(string methodName, params object[] args) { Answer<object>(methodName, args); }
         public T Call<T>(string methodName, params object[] args) { return Answer<T>(methodName, args); }

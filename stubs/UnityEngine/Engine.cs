@@ -66,6 +66,7 @@ namespace UnityEngine
             Resources.Clear();
             Input.Clear();
             TouchScreenKeyboard.Clear();
+            AndroidJavaObject.ClearAnswers();
             frame = 0;
             inFrame = inEndOfFrame = false;
         }
