@@ -138,6 +138,12 @@ public class Host {
 				return;
 			}
 		}
+		// A button that shows no text (a blank view's tick or cross) is tapped by its object's name.
+		Button named = Visible<Button>().FirstOrDefault(b => b.name == label);
+		if (named != null) {
+			named.onClick.Invoke();
+			return;
+		}
 		Console.WriteLine("nothing shows " + label);
 	}
 

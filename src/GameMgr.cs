@@ -52,6 +52,8 @@ public class GameMgr : MonoBehaviour
     public bool IsBannerShow = false;
     public int numOfAttempt = 0;
     public int numOfAttempt_endless = 0;
+    int interstitialDueAttempt = -1;
+    int interstitialDueAttempt_endless = -1;
 
     // Debug
     public bool isEnableGameHack = false;
@@ -74,7 +76,11 @@ public class GameMgr : MonoBehaviour
 
     private void Start()
     {
+        // Ads are loaded ahead and loaded again once shown and closed.
+        TechMgr.Ad.OnInterstitialClosed += TechMgr.Ad.LoadInterstitial;
+        TechMgr.Ad.OnVideoClosed += TechMgr.Ad.LoadVideo;
         TechMgr.Ad.LoadInterstitial();
+        TechMgr.Ad.LoadVideo();
         ShowScene(RivalModeScene);
     }
 
@@ -159,31 +165,36 @@ public class GameMgr : MonoBehaviour
 
     public void ShowInterStitialWithCondition()
     {
-        ShowInterstitialByLogic(TechMgr.Remote.Config.AdInterstitialShowLogic, numOfAttempt);
+        ShowInterstitialByLogic(TechMgr.Remote.Config.AdInterstitialShowLogic, numOfAttempt, ref interstitialDueAttempt);
     }
 
     public void ShowInterStitialWithCondition_Endless()
     {
-        ShowInterstitialByLogic(TechMgr.Remote.Config.AdInterstitialShowLogic_EndlessMode, numOfAttempt_endless);
+        ShowInterstitialByLogic(TechMgr.Remote.Config.AdInterstitialShowLogic_EndlessMode, numOfAttempt_endless, ref interstitialDueAttempt_endless);
     }
 
     /// <summary>
     /// The logic string holds six numbers {first, phase, every, gap, shortGapShows, percent}: the
-    /// first interstitial comes at attempt `first`, then at each attempt where (attempt - first) %
-    /// every == phase; at least `gap` seconds of app time lie between two of them for the first
-    /// `shortGapShows` shows, AdInterstitialShowIntervalInSeconds after that; each chance shows with
-    /// `percent` percent. None before AdInterstitialShowFromStageNum, with ads removed, or while
-    /// another ad shows.
+    /// first interstitial is due at attempt `first` + `phase`, the next `every` attempts after the
+    /// last one shown; a chance at or past the due attempt shows it (the rival mode counts lost
+    /// points but offers chances only at lost matches, so the count may pass the due attempt). At
+    /// least `gap` seconds of app time lie between two of them for the first `shortGapShows` shows,
+    /// AdInterstitialShowIntervalInSeconds after that; each chance shows with `percent` percent.
+    /// None before AdInterstitialShowFromStageNum, with ads removed, or while another ad shows.
     /// </summary>
-    void ShowInterstitialByLogic(string logic, int attempt)
+    void ShowInterstitialByLogic(string logic, int attempt, ref int dueAttempt)
     {
         GameDb db = TechMgr.Datastore.GameDb;
         RemoteConfig config = TechMgr.Remote.Config;
         int[] l = OGTechUtil.ConvertStringtoIntArray(logic);
+        if (dueAttempt < 0)
+        {
+            dueAttempt = l[0] + l[1];
+        }
         float gap = db.NumOfInterstitialShow < l[4] ? l[3] : config.AdInterstitialShowIntervalInSeconds;
         float appTime = TechMgr.Stats.AccumAppTimeInSeconds;
         if (db.IsRemoveAds || isAdsShowing || db.OutterStageOrder < config.AdInterstitialShowFromStageNum
-            || attempt < l[0] || (attempt - l[0]) % System.Math.Max(1, l[2]) != l[1]
+            || attempt < dueAttempt
             || appTime - db.LastInterstitialShowTimeInSeconds < gap || Random.Range(0, 100) >= l[5])
         {
             return;
@@ -192,10 +203,14 @@ public class GameMgr : MonoBehaviour
         {
             TechMgr.Ad.ShowInterstitial();
             db.NumOfInterstitialShow++;
+            dueAttempt = attempt + System.Math.Max(1, l[2]);
             db.LastInterstitialShowTimeInSeconds = appTime;
             TechMgr.Datastore.SaveGameDbToDiskIfOk();
         }
-        TechMgr.Ad.LoadInterstitial();
+        else
+        {
+            TechMgr.Ad.LoadInterstitial();
+        }
     }
 
     private void OnApplicationPause(bool pauseStatus)

@@ -12,9 +12,11 @@ public interface IOGAd
     void LoadInterstitial();
     bool HasInterstitial();
     void ShowInterstitial();
+    void LoadVideo();
     bool HasVideo();
     void ShowVideo();
 
+    OGAdDelegate OnInterstitialClosed { get; set; }
     OGAdDelegate OnVideoLoaded { get; set; }
     OGAdDelegateFail OnVideoFailedToLoad { get; set; }
     OGAdDelegate OnVideoOpening { get; set; }

@@ -20,6 +20,8 @@ public class ResultPageBase : MonoBehaviour
         ClassText.text = className;
         TalkWordText.text = talkWord;
         BadgeImage.color = OGGameUtil.HexToColor(badgeColor);
+        // The page takes input now: the back key goes home (GameMgr, *ModeScene_Retry).
+        Singleton<GameMgr>.Instance.canBack = true;
     }
 
     /// <summary>

@@ -32,6 +32,8 @@ public class RivalModeEnding : MonoBehaviour
         ShareBtnText.text = "Share";
         HomeBtnText.text = "Home";
         shareLink = link;
+        // The scene sets the completion flags just before the ending and saves no more after it.
+        TechMgr.Datastore.SaveGameDbToDiskIfOk();
     }
 
     public void OnShareBtnClick()

@@ -1557,6 +1557,7 @@ public class RivalModeScene : BaseScene
             }
 
             RoundCount = 0;
+            TechMgr.Datastore.SaveGameDbToDiskIfOk();
 
             if (Singleton<GameMgr>.Instance.curGameMode == GameMgr.GameMode.RivalMode)
             {
@@ -1923,6 +1924,7 @@ public class RivalModeScene : BaseScene
         }
 
         RoundCount = 0;
+        TechMgr.Datastore.SaveGameDbToDiskIfOk();
 
         if (Singleton<GameMgr>.Instance.curGameMode == GameMgr.GameMode.RivalMode)
         {

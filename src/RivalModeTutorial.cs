@@ -26,7 +26,6 @@ public class RivalModeTutorial : MonoBehaviour
     int hitCount = 0;
     int frozenHitCount = -1;
     bool isWaitingForSwing = false;
-    bool isSwingArmed = false;
     bool isInit = false;
     bool isHandedOver = false;
 
@@ -70,23 +69,20 @@ public class RivalModeTutorial : MonoBehaviour
         }
         if (!isWaitingForSwing)
         {
-            if (core.IsAbleToHitBack && frozenHitCount != hitCount)
+            // A swing under way when the window opens plays out first: it returns the ball, or
+            // the ball stops once it is over (a swing held by the stop would never end).
+            if (core.IsAbleToHitBack && frozenHitCount != hitCount && !(spots == FirstPartSpots && core.IsInSwingColddown))
             {
                 frozenHitCount = hitCount;
                 HintText.text = core.ManAHitPos == "A1" ? "Tap LEFT" : "Tap RIGHT";
                 if (spots == FirstPartSpots)
                 {
                     isWaitingForSwing = true;
-                    isSwingArmed = !core.IsInSwingColddown;
                     core.Pause(true);
                 }
             }
         }
-        else if (!core.IsInSwingColddown)
-        {
-            isSwingArmed = true;
-        }
-        else if (isSwingArmed)
+        else if (core.IsInSwingColddown)
         {
             isWaitingForSwing = false;
             HintText.text = string.Empty;

@@ -61,8 +61,6 @@ public class StartTests
         All<OGBackdoorTitleScript>().Single(t => t.GetComponent<Text>().text == "[ OGAd ]").OnTitleClick();
         Assert.True(loadVideo.gameObject.activeInHierarchy);
 
-        ButtonLabelled("Has Video").onClick.Invoke();
-        Assert.Equal("Has Video False", panel.statusText.text);
         loadVideo.onClick.Invoke();
         Engine.Step(3);
         ButtonLabelled("Has Video").onClick.Invoke();

@@ -7,7 +7,12 @@ namespace GoogleMobileAds.Api
 {
 	public class RewardBasedVideoAd
 	{
-		public static readonly RewardBasedVideoAd Instance = new RewardBasedVideoAd();
+		public static RewardBasedVideoAd Instance { get; private set; } = new RewardBasedVideoAd();
+
+		static RewardBasedVideoAd()
+		{
+			Engine.Resetting += () => Instance = new RewardBasedVideoAd();
+		}
 
 		public event EventHandler<EventArgs> OnAdLoaded;
 		public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;

@@ -53,8 +53,12 @@ namespace UnityEngine
         }
 
         /// <summary>Destroys every object (without callbacks), sets the clock back to 0 and drops pending input and coroutines.</summary>
+        /// <summary>Raised by Reset, for stand-ins that keep state of their own (the ad SDK's shared video).</summary>
+        public static event Action Resetting;
+
         public static void Reset()
         {
+            if (Resetting != null) Resetting();
             foreach (GameObject go in objects)
             {
                 go.destroyed = true;
