@@ -75,7 +75,7 @@ public class Host {
 			case "wait": Engine.Step((int)Math.Round(double.Parse(arg, CultureInfo.InvariantCulture) * OGKey.GameFps)); break;
 			case "call": Call(arg); break;
 			case "tap": Tap(arg); break;
-			case "key": Input.PressKey(arg == "escape" ? KeyCode.Escape : (KeyCode)Enum.Parse(typeof(KeyCode), arg, true)); Engine.Step(1); break;
+			case "key": Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), arg, true)); Engine.Step(1); break;
 			case "pause": Engine.Pause(true); break;
 			case "resume": Engine.Pause(false); break;
 			case "show": Show(); return;

@@ -45,7 +45,7 @@ public class GameMgr : MonoBehaviour
     /// Written by the scenes: whether the back key may act now, and what the scene is showing.
     /// </summary>
     public bool canBack = false;
-    SceneEnum curScene = SceneEnum.None;
+    SceneEnum curSceneEnum = SceneEnum.None;
 
     // Ads
     public bool isAdsShowing = false;
@@ -95,7 +95,7 @@ public class GameMgr : MonoBehaviour
             CurScene.gameObject.SetActive(false);
         }
         CurScene = scene;
-        curScene = SceneEnum.None;
+        curSceneEnum = SceneEnum.None;
         canBack = false;
         if (scene == RivalModeScene)
         {
@@ -109,7 +109,7 @@ public class GameMgr : MonoBehaviour
 
     public void SetCurScene(SceneEnum scene)
     {
-        curScene = scene;
+        curSceneEnum = scene;
     }
 
     /// <summary>
@@ -122,7 +122,7 @@ public class GameMgr : MonoBehaviour
         {
             return;
         }
-        switch (curScene)
+        switch (curSceneEnum)
         {
             case SceneEnum.RivalModeScene:
             case SceneEnum.EyesightModeScene:

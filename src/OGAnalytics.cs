@@ -25,14 +25,6 @@ public class OGAnalytics : MonoBehaviour
         }
     }
 
-    private void OnApplicationPause(bool pauseStatus)
-    {
-        if (pauseStatus)
-        {
-            TechMgr.Datastore.SaveModelToDisk<OGAnalyticsAutoDb>();
-        }
-    }
-
     /// <summary>
     /// Uploads unless remote config turns analytics off, disables this app version, the upload
     /// interval has not passed since the last upload, or this user is not in the sample.

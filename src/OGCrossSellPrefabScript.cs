@@ -28,13 +28,13 @@ public class OGCrossSellPrefabScript : MonoBehaviour
         SetShown(true);
     }
 
-    public void OnTickButtonClick()
+    private void OnTickButtonClick()
     {
         SetShown(false);
         transform.parent.GetComponent<OGCrossSell>().TickButtonClicked();
     }
 
-    public void OnCrossButtonClick()
+    private void OnCrossButtonClick()
     {
         SetShown(false);
         transform.parent.GetComponent<OGCrossSell>().CrossButtonClicked();

@@ -23,8 +23,7 @@ public class OGDatastore
     /// </summary>
     public void SaveGameDbToDiskIfOk()
     {
-        GetModel<GameDb>();
-        SaveModelToDisk<GameDb>();
+        Save(typeof(GameDb), GameDb);
     }
 
     public T GetModel<T>() where T : new()
@@ -57,7 +56,6 @@ public class OGDatastore
             catch (Exception e)
             {
                 Debug.LogError("[OGDatastore] Unable to read [ " + path + " ], starting a new one. error=" + e.Message);
-                loaded = new T();
             }
         }
         models[typeof(T)] = loaded;

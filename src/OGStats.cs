@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// Usage stats: the first active date, and the time the app has been in the foreground, summed
-/// across pauses and launches (saved on each pause).
+/// across pauses and launches (saved with the other models on each pause, by TechMgr).
 /// </summary>
 public class OGStats
 {
@@ -34,7 +34,6 @@ public class OGStats
         {
             db.accumAppTimeInSeconds += Time.time - sessionStartTime;
             isPaused = true;
-            TechMgr.Datastore.SaveModelToDisk<OGStatsDb>();
         }
         else if (!pauseStatus && isPaused)
         {

@@ -55,7 +55,6 @@ public class RivalModeModel : MonoBehaviour
     /// </summary>
     public void Init()
     {
-        LoadData();
         endlessRounds.Clear();
         LoadLevelProb(0);
     }

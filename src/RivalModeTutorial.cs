@@ -26,14 +26,12 @@ public class RivalModeTutorial : MonoBehaviour
     int hitCount = 0;
     int frozenHitCount = -1;
     bool isWaitingForSwing = false;
-    bool isInit = false;
     bool isHandedOver = false;
 
     public void Init(Core btCore, RivalModeBridge bridge, RivalModeModel rivalModeModel, RivalModeScene rivalModeScene)
     {
         core = btCore;
         scene = rivalModeScene;
-        isInit = true;
 
         TechMgr.Datastore.GameDb.isTutorialStart = true;
         TechMgr.Datastore.SaveGameDbToDiskIfOk();
@@ -63,7 +61,7 @@ public class RivalModeTutorial : MonoBehaviour
     /// </summary>
     void Update()
     {
-        if (!isInit || isHandedOver)
+        if (core == null || isHandedOver)
         {
             return;
         }
@@ -235,7 +233,7 @@ public class RivalModeTutorial : MonoBehaviour
     /// </summary>
     void OnDisable()
     {
-        if (isInit && !isHandedOver)
+        if (core != null && !isHandedOver)
         {
             StopRally();
             Destroy(gameObject);

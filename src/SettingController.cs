@@ -59,31 +59,19 @@ public class SettingController : MonoBehaviour
             return;
         }
         isPause = !isPause;
-        if (scene is RivalModeScene rival)
+        switch (scene)
         {
-            rival.BTCore.Pause(isPause);
-            rival.Pause(isPause);
+            case RivalModeScene rival: Pause(rival.BTCore, rival.Pause); break;
+            case EyesightModeScene eyesight: Pause(eyesight.BTCore, eyesight.Pause); break;
+            case ConcentrateModeScene concentrate: Pause(concentrate.BTCore, concentrate.Pause); break;
+            case InvertModeScene invert: Pause(invert.BTCore, invert.Pause); break;
         }
-        else if (scene is EyesightModeScene eyesight)
-        {
-            eyesight.BTCore.Pause(isPause);
-            eyesight.Pause(isPause);
-        }
-        else if (scene is ConcentrateModeScene concentrate)
-        {
-            concentrate.BTCore.Pause(isPause);
-            concentrate.Pause(isPause);
-        }
-        else if (scene is InvertModeScene invert)
-        {
-            invert.BTCore.Pause(isPause);
-            invert.Pause(isPause);
-        }
-        else if (scene is ModeSceneBase mode)
-        {
-            mode.BTCore.Pause(isPause);
-            mode.Pause(isPause);
-        }
+    }
+
+    void Pause(Core core, System.Action<bool> pauseScene)
+    {
+        core.Pause(isPause);
+        pauseScene(isPause);
     }
 
     /// <summary>

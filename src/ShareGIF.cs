@@ -19,7 +19,6 @@ public class ShareGIF : MonoBehaviour
     public Text MessageText;
     public Image GIFImage;
     public Image ThumbImage;
-    public Image ActionBtnImage;
     public Text ActionBtnText;
     public Text CancelText;
 

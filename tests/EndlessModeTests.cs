@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -11,45 +10,32 @@ public class EndlessModeTests
         get { return Singleton<GameMgr>.Instance; }
     }
 
+    Host host;
+
     /// <summary>
-    /// Swings as a player would: polls in small waits and, while Core's hit window is open, goes to
-    /// the side the ball comes to. Returns when the ball has been sent back this many times.
+    /// Starts the game (from this save) and opens the endless mode's scene, as the home buttons do.
     /// </summary>
-    static void Return(Host host, string sceneType, Core core, int returns)
+    T Open<T>(Action<GameDb> prepareSave = null) where T : BaseScene
     {
-        Core.SequenceStates last = core.SequenceState;
-        for (int i = 0; i < 2000 && returns > 0; i++)
+        host = TestGame.Start(prepareSave);
+        host.Do("call GameMgr.ShowScene " + typeof(T).Name);
+        return (T)Mgr.CurScene;
+    }
+
+    void Return(Core core, int balls)
+    {
+        for (int cnt = 0; cnt < balls; cnt++)
         {
-            host.Do("wait 0.05");
-            if (core.SequenceState == Core.SequenceStates.To && last != Core.SequenceStates.To)
-            {
-                returns--;
-            }
-            last = core.SequenceState;
-            if (returns > 0 && core.IsAbleToHitBack && !core.IsInSwingColddown)
-            {
-                host.Do("call " + sceneType + (core.ManAHitPos == "A1" ? ".GoLeft" : ".GoRight"));
-            }
+            host.ReturnBall(Mgr.CurScene.GetType().Name, core);
         }
-        Assert.Equal(0, returns);
     }
 
     /// <summary>
     /// Lets the ball pass and waits for the result page.
     /// </summary>
-    static void MissUntilResult(Host host, ResultPageBase page)
+    void MissUntilResult(ResultPageBase page)
     {
-        for (int i = 0; i < 60 && !(page.gameObject.activeSelf && page.ScoreText.text != string.Empty); i++)
-        {
-            host.Do("wait 0.5");
-        }
-        Assert.True(page.gameObject.activeSelf);
-    }
-
-    static GameDb SavedOnDisk()
-    {
-        string path = Path.Combine(Environment.GetEnvironmentVariable("PERSISTENT_DATA_PATH"), "GameDb.json");
-        return JsonUtility.FromJson<GameDb>(File.ReadAllText(path));
+        Assert.True(host.WaitUntil(() => page.gameObject.activeSelf && page.ScoreText.text != string.Empty, 30f));
     }
 
     static void AssertPage(ResultPageBase page, string score, string best, ScoreClassInterval grade)
@@ -61,17 +47,15 @@ public class EndlessModeTests
     [Fact]
     public void EyesightRunScoresThenAMissShowsTheResultAndSavesTheBest()
     {
-        Host host = TestGame.Start();
-        host.Do("call GameMgr.ShowScene EyesightModeScene");
-        EyesightModeScene scene = Mgr.EyesightModeScene;
+        EyesightModeScene scene = Open<EyesightModeScene>();
         Assert.Equal(0, scene.RoundCount);
-        Return(host, "EyesightModeScene", scene.BTCore, 4);
-        MissUntilResult(host, scene.ResultPage);
+        Return(scene.BTCore, 4);
+        MissUntilResult(scene.ResultPage);
 
         int score = scene.PlayerScore;
         Assert.True(score >= 3);
         AssertPage(scene.ResultPage, score.ToString(), score.ToString(), scene.GetScoreClass(score));
-        EndlessModeData saved = SavedOnDisk().EyesightData;
+        EndlessModeData saved = TestGame.OnDisk<GameDb>().EyesightData;
         Assert.Equal((true, score, scene.GetScoreClass(score).className, scene.GetScoreClass(score).badgeColor, 1),
             (saved.HasPlay, (int)saved.BestScore, saved.ScoreClass, saved.BadgeColor, saved.RetryCount));
     }
@@ -79,36 +63,32 @@ public class EndlessModeTests
     [Fact]
     public void ConcentrateRunTimesTheRallyAndSavesTheBestTime()
     {
-        Host host = TestGame.Start();
-        host.Do("call GameMgr.ShowScene ConcentrateModeScene");
-        ConcentrateModeScene scene = Mgr.ConcentrateModeScene;
-        Return(host, "ConcentrateModeScene", scene.BTCore, 3);
-        MissUntilResult(host, scene.ResultPage);
+        ConcentrateModeScene scene = Open<ConcentrateModeScene>();
+        Return(scene.BTCore, 3);
+        MissUntilResult(scene.ResultPage);
 
         float time = scene.ConcentrateTime;
         Assert.True(time > 2f);
         string shown = string.Format("{0:F1}", time).Replace(".", "'");
         AssertPage(scene.ResultPage, shown, shown, scene.GetScoreClass(time));
-        EndlessModeData saved = SavedOnDisk().ConcentrateData;
+        EndlessModeData saved = TestGame.OnDisk<GameDb>().ConcentrateData;
         Assert.Equal((true, time, scene.GetScoreClass(time).className, 1), (saved.HasPlay, saved.BestScore, saved.ScoreClass, saved.RetryCount));
     }
 
     [Fact]
     public void InvertRunFlipsTheScorePadsAndTurnsThemBlackOnAMiss()
     {
-        Host host = TestGame.Start();
-        host.Do("call GameMgr.ShowScene InvertModeScene");
-        InvertModeScene scene = Mgr.InvertModeScene;
-        Return(host, "InvertModeScene", scene.BTCore, 3);
+        InvertModeScene scene = Open<InvertModeScene>();
+        Return(scene.BTCore, 3);
         Assert.Equal("3", scene.ScorePad_one.DigitText.text);
         Assert.Equal("0", scene.ScorePad_ten.DigitText.text);
         Assert.NotEqual(Color.white, scene.ScorePad_one.PadImage.color);
-        MissUntilResult(host, scene.ResultPage);
+        MissUntilResult(scene.ResultPage);
 
         Assert.Equal(Color.white, scene.ScorePad_one.PadImage.color);
         Assert.Equal(Color.white, scene.ScorePad_ten.PadImage.color);
         AssertPage(scene.ResultPage, "3", "3", scene.GetScoreClass(3));
-        EndlessModeData saved = SavedOnDisk().InvertData;
+        EndlessModeData saved = TestGame.OnDisk<GameDb>().InvertData;
         Assert.Equal((true, 3f, "D", 1), (saved.HasPlay, saved.BestScore, saved.ScoreClass, saved.RetryCount));
 
         host.Do("call InvertModeScene.OnRetryBtnCLick");
@@ -119,10 +99,8 @@ public class EndlessModeTests
     [Fact]
     public void RetryPauseBackKeyHomeAndTheModeListSwitchModes()
     {
-        Host host = TestGame.Start();
-        host.Do("call GameMgr.ShowScene EyesightModeScene");
-        EyesightModeScene eyesight = Mgr.EyesightModeScene;
-        MissUntilResult(host, eyesight.ResultPage);
+        EyesightModeScene eyesight = Open<EyesightModeScene>();
+        MissUntilResult(eyesight.ResultPage);
 
         host.Do("call EyesightModeScene.OnRetryBtnCLick");
         Assert.False(eyesight.ResultPage.gameObject.activeSelf);
@@ -134,8 +112,8 @@ public class EndlessModeTests
         host.Do("wait 1");
         host.Do("call EyesightModeScene.OnResumeBtnClick");
         Assert.False(eyesight.BTCore.IsGamePause);
-        Return(host, "EyesightModeScene", eyesight.BTCore, 1);
-        MissUntilResult(host, eyesight.ResultPage);
+        Return(eyesight.BTCore, 1);
+        MissUntilResult(eyesight.ResultPage);
         Assert.Equal(2, TestGame.Save.EyesightData.RetryCount);
 
         host.Do("call EyesightModeScene.OnModeChangeBtnClick");
@@ -143,7 +121,7 @@ public class EndlessModeTests
         Assert.Same(Mgr.ConcentrateModeScene, Mgr.CurScene);
         Assert.False(eyesight.gameObject.activeSelf);
         Assert.True(Mgr.ConcentrateModeScene.gameObject.activeSelf);
-        MissUntilResult(host, Mgr.ConcentrateModeScene.ResultPage);
+        MissUntilResult(Mgr.ConcentrateModeScene.ResultPage);
 
         host.Do("key escape");
         Assert.Null(Mgr.CurScene);
@@ -155,13 +133,12 @@ public class EndlessModeTests
     [InlineData(0f, "", 1f, "D")]
     public void BestScoreChangesOnlyForAHigherScore(float best, string grade, float bestAfter, string gradeAfter)
     {
-        Host host = TestGame.Start(db => db.EyesightData = new EndlessModeData { HasPlay = true, BestScore = best, ScoreClass = grade });
-        host.Do("call GameMgr.ShowScene EyesightModeScene");
-        MissUntilResult(host, Mgr.EyesightModeScene.ResultPage);
+        ResultPageBase page = Open<EyesightModeScene>(db => db.EyesightData = new EndlessModeData { HasPlay = true, BestScore = best, ScoreClass = grade }).ResultPage;
+        MissUntilResult(page);
 
-        Assert.Equal("1", Mgr.EyesightModeScene.ResultPage.ScoreText.text);
-        Assert.Equal(bestAfter.ToString(), Mgr.EyesightModeScene.ResultPage.BestScoreText.text);
-        EndlessModeData saved = SavedOnDisk().EyesightData;
+        Assert.Equal("1", page.ScoreText.text);
+        Assert.Equal(bestAfter.ToString(), page.BestScoreText.text);
+        EndlessModeData saved = TestGame.OnDisk<GameDb>().EyesightData;
         Assert.Equal((bestAfter, gradeAfter), (saved.BestScore, saved.ScoreClass));
     }
 
@@ -196,15 +173,14 @@ public class EndlessModeTests
     [Fact]
     public void EndlessInterstitialShowsOnTheFourthAttemptOnly()
     {
-        Host host = TestGame.Start(db => { db.OutterStageOrder = 1; db.LastInterstitialShowTimeInSeconds = -600; });
-        host.Do("call GameMgr.ShowScene InvertModeScene");
+        ResultPageBase page = Open<InvertModeScene>(db => { db.OutterStageOrder = 1; db.LastInterstitialShowTimeInSeconds = -600; }).ResultPage;
         Mgr.numOfAttempt_endless = 3;
-        MissUntilResult(host, Mgr.InvertModeScene.ResultPage);
+        MissUntilResult(page);
         Assert.Equal((4, 1), (Mgr.numOfAttempt_endless, TestGame.Save.NumOfInterstitialShow));
 
         host.Do("wait 1");
         host.Do("call InvertModeScene.OnRetryBtnCLick");
-        MissUntilResult(host, Mgr.InvertModeScene.ResultPage);
+        MissUntilResult(page);
         Assert.Equal((5, 1), (Mgr.numOfAttempt_endless, TestGame.Save.NumOfInterstitialShow));
     }
 }

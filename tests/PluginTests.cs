@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
-using System.Reflection;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
@@ -15,53 +14,24 @@ using Xunit;
 /// The plug-ins' jobs (ads, billing, cross-sell, analytics, native helper, debug panel) driven as the
 /// host example drives them: the game booted, debug-panel taps, the Java side's callbacks, pause/resume.
 /// </summary>
-public class PluginTests : IDisposable
+public class PluginTests
 {
-    readonly StringWriter output = new StringWriter();
-    readonly TextWriter console = Console.Out;
-    readonly string dir = Path.Combine(Path.GetTempPath(), "pingpong-test-" + Guid.NewGuid().ToString("N"));
     Host host;
-
-    public PluginTests()
-    {
-        Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", dir);
-        Environment.SetEnvironmentVariable("WWW_HOST_MAP", null);
-        Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-        Console.SetOut(output);
-    }
-
-    public void Dispose()
-    {
-        Console.SetOut(console);
-        Environment.SetEnvironmentVariable("WWW_HOST_MAP", null);
-        Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-    }
-
-    static void NewProcess()
-    {
-        Engine.Reset();
-        // A new app process: the billing store of an earlier boot is gone.
-        typeof(OGBilling).GetField("m_StoreController", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-    }
 
     void Boot()
     {
-        NewProcess();
-        host = new Host();
-        host.Start();
+        host = TestGame.Start();
         Do("wait 0.1");
     }
 
     void Do(params string[] lines)
     {
         foreach (string line in lines) host.Do(line);
-        Assert.DoesNotContain("nothing shows", Output);
-        Assert.DoesNotContain("no active", Output);
+        Assert.DoesNotContain("nothing shows", TestGame.Output);
+        Assert.DoesNotContain("no active", TestGame.Output);
     }
 
-    string Output { get { return output.ToString(); } }
-
-    int Count(string pattern) { return Regex.Matches(Output, pattern).Count; }
+    int Count(string pattern) { return Regex.Matches(TestGame.Output, pattern).Count; }
 
     static T One<T>() { return Engine.Roots.SelectMany(r => r.GetComponentsInChildren<T>(true)).First(); }
 
@@ -98,7 +68,7 @@ public class PluginTests : IDisposable
         // Once closed, the game loads the next interstitial and video.
         Assert.Equal(new[] { "banner loaded", "interstitial loaded", "interstitial opening", "interstitial closed", "interstitial loaded",
             "video loaded", "video opening", "video rewarded 1 coins", "video closed", "video loaded" }, events);
-        Assert.Matches(@"banner shown\s+\[Ads\] banner hidden", Output);
+        Assert.Matches(@"banner shown\s+\[Ads\] banner hidden", TestGame.Output);
         Assert.Equal(5, Count(@"\[Ads\] (banner|interstitial|video) request \(.*\) max_ad_content_rating=T"));
     }
 
@@ -108,14 +78,14 @@ public class PluginTests : IDisposable
         Boot();
         OpenPanel("OGAd");
         Do("tap Set Rating G", "tap Interstitial Use Test(Facebook) ID", "tap Load Interstitial", "tap Video Use Test(Unity) ID", "tap Load Video");
-        Assert.Contains("interstitial request (YOUR_ANDROID_FACEBOOK_INTERSTITIAL_AD_UNIT_ID) max_ad_content_rating=G", Output);
-        Assert.Contains("video request (YOUR_ANDROID_UNITY_VIDEO_AD_UNIT_ID) max_ad_content_rating=G", Output);
+        Assert.Contains("interstitial request (YOUR_ANDROID_FACEBOOK_INTERSTITIAL_AD_UNIT_ID) max_ad_content_rating=G", TestGame.Output);
+        Assert.Contains("video request (YOUR_ANDROID_UNITY_VIDEO_AD_UNIT_ID) max_ad_content_rating=G", TestGame.Output);
 
         Do("tap Banner Use Test(Google) ID", "tap Load Banner", "tap Vidoe Use OGkey ID", "tap Load Video");
         Assert.Equal("Command Sent", Status);
-        Assert.Matches(@"banner destroyed\s+\[Ads\] banner created \(ca-app-pub-3940256099942544/6300978111", Output);
-        Assert.Contains("banner request (ca-app-pub-3940256099942544/6300978111) max_ad_content_rating=MA", Output);
-        Assert.Contains("video request (YOUR_ANDROID_ADMOB_VIDEO_ID) max_ad_content_rating=MA", Output);
+        Assert.Matches(@"banner destroyed\s+\[Ads\] banner created \(ca-app-pub-3940256099942544/6300978111", TestGame.Output);
+        Assert.Contains("banner request (ca-app-pub-3940256099942544/6300978111) max_ad_content_rating=MA", TestGame.Output);
+        Assert.Contains("video request (YOUR_ANDROID_ADMOB_VIDEO_ID) max_ad_content_rating=MA", TestGame.Output);
     }
 
     [Fact]
@@ -128,25 +98,25 @@ public class PluginTests : IDisposable
         billing.OnPurchaseProductSucceedDelegate += paid.Add;
 
         Do("call OGBilling.PurchaseProduct tablefull_remove_ads", "wait 0.1");
-        Assert.Contains("[Billing] initializing: tablefull_remove_ads (NonConsumable)", Output);
+        Assert.Contains("[Billing] initializing: tablefull_remove_ads (NonConsumable)", TestGame.Output);
         Assert.Equal("ProcessPurchase: FAIL. product: 'tablefull_remove_ads', Reason: 'PaymentDeclined'", failed.Single());
         Assert.Empty(paid);
         Do("pause");
-        Assert.False(JsonUtility.FromJson<GameDb>(File.ReadAllText(Path.Combine(dir, "GameDb.json"))).IsRemoveAds);
+        Assert.False(TestGame.OnDisk<GameDb>().IsRemoveAds);
     }
 
     [Fact]
     public void BillingRefusesBusyUnknownAndOfflinePurchasesAndAndroidRestore()
     {
-        NewProcess();
-        new GameObject("GameMgr").AddComponent<GameMgr>();
+        // Before the first frame the store is still initializing.
+        host = TestGame.Start(null, false);
         OGBilling billing = One<OGBilling>();
         billing.LogEnabled = true;
         List<string> failed = new List<string>();
         billing.OnPurchaseProductFailedDelegate += failed.Add;
 
         billing.PurchaseProduct("tablefull_remove_ads");
-        Assert.Contains("Some buying are run", Output);
+        Assert.Contains("Some buying are run", TestGame.Output);
         Engine.Step(2);
         billing.PurchaseProduct("tablefull_remove_ads");
         billing.PurchaseProduct("tablefull_remove_ads");
@@ -161,10 +131,9 @@ public class PluginTests : IDisposable
         billing.OnRestoreCompletedDelegate += ok => restored = true;
         billing.RestorePurchases();
         Engine.Step(2);
-        Assert.Contains("RestorePurchases FAIL. Not supported on this platform. Current = Android", Output);
+        Assert.Contains("RestorePurchases FAIL. Not supported on this platform. Current = Android", TestGame.Output);
         Assert.False(restored);
 
-        host = new Host();
         Do("call Application.set_internetReachability NotReachable", "call OGBilling.PurchaseProduct tablefull_remove_ads", "call OGBilling.RestorePurchases");
         Assert.Equal(2, Count("OGNativeHelper_v2.ShowAlert\\(\"Unable to Connect to Internet\""));
         Assert.Equal(1, Count(@"\[Billing\] purchase "));
@@ -191,7 +160,7 @@ public class PluginTests : IDisposable
         return server;
     }
 
-    string CrossSellFile(string name) { return Path.Combine(dir, "CrossSell", name); }
+    string CrossSellFile(string name) { return Path.Combine(Application.persistentDataPath, "CrossSell", name); }
 
     [Fact]
     public void CrossSellDownloadsItsConfigAndImagesAndShowsTheAdWithTickAndCross()
@@ -219,14 +188,14 @@ public class PluginTests : IDisposable
         Assert.Equal(4f, view.adImage.sprite.rect.width);
         Do("tap tickButton");
         Assert.False(view.tickButton.gameObject.activeSelf);
-        Assert.Contains("OpenURL https://play.google.com/store/apps/details", Output);
+        Assert.Contains("OpenURL https://play.google.com/store/apps/details", TestGame.Output);
         Do("tap Show CrossSell Ad", "tap crossButton");
         Assert.False(view.crossButton.gameObject.activeSelf);
         Assert.Equal(new[] { "shown game1", "tick game1", "shown game1", "cross game1" }, events);
 
         crossSell.DisableFullAd();
         Assert.False(crossSell.ShowFullAd());
-        OGCrossSellDb saved = JsonUtility.FromJson<OGCrossSellDb>(File.ReadAllText(Path.Combine(dir, "OGCrossSellDb.json")));
+        OGCrossSellDb saved = TestGame.OnDisk<OGCrossSellDb>("OGCrossSellDb.json");
         Assert.True(saved.isDisableFullAd);
         Assert.Equal("game1", saved.clickedYesStrings);
         Assert.Equal(2, saved.appData[0].impressionCount);
@@ -256,7 +225,8 @@ public class PluginTests : IDisposable
             Do("tap tickButton", "pause");
             Func<int> crossSellRequests = () => server.Requests.Count(r => !r.Contains("geoip"));
             int requests = crossSellRequests();
-            Boot();
+            host = TestGame.Boot();
+            Do("wait 0.1");
             Assert.Equal(requests, crossSellRequests());
         }
         OGCrossSell crossSell = One<OGCrossSell>();
@@ -297,7 +267,7 @@ public class PluginTests : IDisposable
             Assert.EndsWith("key=cross_sell&environment=staging", server.Requests.Last(r => r.StartsWith("POST")));
             Assert.Equal("Cross Sell Config Downloaded", Status);
             Do("tap Print Priority Summary");
-            Assert.Contains("Ads Summary: 2 of 2 available apps", Output);
+            Assert.Contains("Ads Summary: 2 of 2 available apps", TestGame.Output);
         }
     }
 
@@ -309,9 +279,9 @@ public class PluginTests : IDisposable
             server.Files["/geoip/v2.1/country/me"] = Encoding.UTF8.GetBytes("{\"country\":{\"iso_code\":\"FR\",\"geoname_id\":3017382,\"names\":{\"de\":\"Frankreich\"}}}");
             server.Files["/"] = new byte[0];
             Boot();
-            Assert.Contains("[Firebase] SetUserId " + TechMgr.Analytics.m_autoDb.userGuid, Output);
-            Assert.Contains("[Firebase] LogEvent App_First_Open DateTime=" + TechMgr.Stats.db.dateTimeFirstActive.ToLongDateString(), Output);
-            Assert.Contains("[Firebase] SetUserProperty country=FR", Output);
+            Assert.Contains("[Firebase] SetUserId " + TechMgr.Analytics.m_autoDb.userGuid, TestGame.Output);
+            Assert.Contains("[Firebase] LogEvent App_First_Open DateTime=" + TechMgr.Stats.db.dateTimeFirstActive.ToLongDateString(), TestGame.Output);
+            Assert.Contains("[Firebase] SetUserProperty country=FR", TestGame.Output);
             Assert.Equal("Detect Done", Status);
             Assert.Contains("GET /geoip/v2.1/country/me api_key= Basic " + Convert.ToBase64String(Encoding.ASCII.GetBytes("YOUR_GEOIP_USER_ID:YOUR_GEOIP_LICENSE_KEY")), server.Requests);
 
@@ -320,8 +290,8 @@ public class PluginTests : IDisposable
             string post = server.Requests.Single(r => r.StartsWith("POST / "));
             Assert.StartsWith("POST / api_key=YOUR_OG_ANALYTICS_API_KEY {", post);
             Assert.Equal(3, JsonUtility.FromJson<AnalyticsDB>(post.Substring(post.IndexOf('{'))).OuterStageReached);
-            Assert.Contains("[OGAnalytics] Data uploaded", Output);
-            Assert.Contains("[Firebase] LogEvent Level_Win level=3", Output);
+            Assert.Contains("[OGAnalytics] Data uploaded", TestGame.Output);
+            Assert.Contains("[Firebase] LogEvent Level_Win level=3", TestGame.Output);
         }
     }
 
@@ -359,11 +329,11 @@ public class PluginTests : IDisposable
     public void StatsCountForegroundTimeOnlyAndGeoipReportsFailures()
     {
         Boot();
-        Assert.Contains("Warning: [OGGeoip] DetectCountry failed: host not reachable", Output);
-        Assert.Contains("[Firebase] SetUserProperty country=" + Environment.NewLine, Output);
+        Assert.Contains("Warning: [OGGeoip] DetectCountry failed: host not reachable", TestGame.Output);
+        Assert.Contains("[Firebase] SetUserProperty country=" + Environment.NewLine, TestGame.Output);
         float start = TechMgr.Stats.AccumAppTimeInSeconds;
         Do("wait 2", "pause", "wait 5");
-        OGStatsDb saved = JsonUtility.FromJson<OGStatsDb>(File.ReadAllText(Path.Combine(dir, "OGStatsDb.json")));
+        OGStatsDb saved = TestGame.OnDisk<OGStatsDb>("OGStatsDb.json");
         Assert.InRange(saved.accumAppTimeInSeconds - start, 1.95f, 2.05f);
         Do("resume", "wait 1");
         Assert.InRange(TechMgr.Stats.AccumAppTimeInSeconds - start, 2.95f, 3.05f);
@@ -381,7 +351,7 @@ public class PluginTests : IDisposable
         Assert.Equal(new[] { "False  0 True", "True JP 1861060 \"Japan\"" }, answers);
     }
 
-    int LastAlertId() { return int.Parse(Regex.Matches(Output, @"ShowAlert alertIdx (\d+)").Last().Groups[1].Value); }
+    int LastAlertId() { return int.Parse(Regex.Matches(TestGame.Output, @"ShowAlert alertIdx (\d+)").Last().Groups[1].Value); }
 
     [Fact]
     public void NativeHelperAlertsStoreDetectKeyboardScreenshotAndShare()
@@ -391,7 +361,7 @@ public class PluginTests : IDisposable
         Do("tap Show Alert");
         int id = LastAlertId();
         Do("call OGNativeHelper.OnAlertDismissed 1," + id, "wait 0.1");
-        Assert.Contains("ShowAlert(\"Alert Callback 1\", \"You tap the [ ★Let's do it!★ ] button\", \"No\", \"Yes\", " + (id + 1) + ")", Output);
+        Assert.Contains("ShowAlert(\"Alert Callback 1\", \"You tap the [ ★Let's do it!★ ] button\", \"No\", \"Yes\", " + (id + 1) + ")", TestGame.Output);
 
         int storeClosed = 0;
         One<OGNativeHelper>().onAppStoreCloseDelegate += () => storeClosed++;
@@ -401,21 +371,21 @@ public class PluginTests : IDisposable
         Do("call AndroidJavaObject.SetAnswer DetectGame(\"com.rentelor.noone\") true", "tap Detect App Installed (Tough2)");
         Assert.Equal("Tough2 installed: [ Yes ]", Status);
         Do("tap Open App (Tough2)");
-        Assert.Contains("Java com.rentelor.OGNativeHelper.OpenGame(\"com.rentelor.noone\")", Output);
+        Assert.Contains("Java com.rentelor.OGNativeHelper.OpenGame(\"com.rentelor.noone\")", TestGame.Output);
 
         string typed = null;
         TechMgr.NativeHelper.OpenKeyboard("Prefilled", text => typed = text);
         Do("call TouchScreenKeyboard.Submit hello", "wait 0.1");
         Assert.Equal("hello", typed);
 
-        string shot = Path.Combine(dir, "Screenshot.png");
+        string shot = Path.Combine(Application.persistentDataPath, "Screenshot.png");
         Do("tap Take Screenshot & Share", "wait 0.1");
         Assert.True(File.Exists(shot));
-        Assert.Contains("OGNativeHelper.ShareCustomImage(\"Think you can do better? Download Toughest Game Ever 2! #Games\", \"http://bit.ly/H2iPhone\", \"" + shot + "\")", Output);
+        Assert.Contains("OGNativeHelper.ShareCustomImage(\"Think you can do better? Download Toughest Game Ever 2! #Games\", \"http://bit.ly/H2iPhone\", \"" + shot + "\")", TestGame.Output);
         Do("call OGNativeHelper.ShareCustomImage Look http://x.example " + shot, "call OGNativeHelper.ShareCustomImage Look http://x.example /missing.png", "wait 0.1");
         Assert.Equal(1, Count("ShareCustomImage\\(\"Look\""));
         Do("call OGNativeHelper.ShareGIFLink Won! http://gif.example/1", "wait 0.1");
-        Assert.Contains("OGNativeHelper_v2.ShareGIFLink(\"Won!\", \"http://gif.example/1\")", Output);
+        Assert.Contains("OGNativeHelper_v2.ShareGIFLink(\"Won!\", \"http://gif.example/1\")", TestGame.Output);
     }
 
     [Fact]
@@ -443,7 +413,7 @@ public class PluginTests : IDisposable
         Assert.Equal(1, Count(@"ShowViralSurvey\("));
         Do("call OGNativeHelper.OnViralSurveyDismissed 2", "call OGNativeHelper.ShowViralSurvey", "pause");
         Assert.Equal(1, Count(@"ShowViralSurvey\("));
-        Assert.Equal(3, JsonUtility.FromJson<OGAnalyticsAutoDb>(File.ReadAllText(Path.Combine(dir, "OGAnalyticsAutoDb.json"))).viralSurveyScore);
+        Assert.Equal(3, TestGame.OnDisk<OGAnalyticsAutoDb>("OGAnalyticsAutoDb.json").viralSurveyScore);
     }
 
     [Fact]
@@ -472,7 +442,7 @@ public class PluginTests : IDisposable
         Assert.Equal("OGBilling Log Enabled = True", Status);
         Do("call OGBackdoorPanelScript.Hide");
         Assert.False(panel.view.activeSelf);
-        Assert.Contains("[OGBackdoor] Panel hidden", Output);
+        Assert.Contains("[OGBackdoor] Panel hidden", TestGame.Output);
     }
 
     /// <summary>

@@ -1,10 +1,7 @@
-using System;
-using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The rival mode played through the host: tutorial, rallies, the ladder and the revive. The hit
-/// window is found by polling Core's IsAbleToHitBack in small waits, as a player watches the ball.
+/// The rival mode played through the host: tutorial, rallies, the ladder and the revive.
 /// </summary>
 public class RivalModeTests
 {
@@ -20,115 +17,35 @@ public class RivalModeTests
         get { return Scene.BTCore; }
     }
 
-    void Start(int stage)
-    {
-        host = TestGame.Start(db => { db.isTutorialPass = true; db.isWin3BallToPassShow = true; db.isWin5BallToPassShow = true; db.OutterStageOrder = stage; });
-    }
-
-    bool WaitUntil(Func<bool> condition, float seconds = 10f)
-    {
-        for (float t = 0; t < seconds; t += 0.05f)
-        {
-            if (condition()) return true;
-            host.Do("wait 0.05");
-        }
-        return condition();
-    }
-
-    void Swing(bool rightSide)
-    {
-        host.Do(rightSide ? "call RivalModeScene.GoLeft" : "call RivalModeScene.GoRight");
-    }
-
-    /// <summary>
-    /// Waits for the hit window and swings toward the ball (or away from it).
-    /// </summary>
-    void Hit(bool wrongSide = false)
-    {
-        Assert.True(WaitUntil(() => Core.IsAbleToHitBack && !Core.IsInSwingColddown));
-        Swing((Core.ManAHitPos == "A1") != wrongSide);
-    }
-
-    /// <summary>
-    /// Returns the ball and waits until it comes back or the rival misses it.
-    /// </summary>
     void Return()
     {
-        Hit();
-        Assert.True(WaitUntil(() => Core.SequenceState == Core.SequenceStates.To, 1f));
-        Assert.True(WaitUntil(() => Core.SequenceState != Core.SequenceStates.To, 2f));
+        host.ReturnBall("RivalModeScene", Core);
     }
 
     /// <summary>
-    /// Loses the point under way by not swinging, then taps to replay it when the match goes on.
+    /// Loses the point under way by not swinging.
     /// </summary>
     void LosePoint()
     {
         int enemy = Scene.EnemyScore;
-        Assert.True(WaitUntil(() => Scene.EnemyScore > enemy));
+        Assert.True(host.WaitUntil(() => Scene.EnemyScore > enemy));
     }
 
+    /// <summary>
+    /// Taps to replay the point once the miss is shown.
+    /// </summary>
     void Tap()
     {
-        Assert.True(WaitUntil(() => Core.MissHitInfoText.text != string.Empty && Core.MissHitInfoText.color.a > 0.5f));
+        Assert.True(host.WaitUntil(() => Core.MissHitInfoText.text != string.Empty && Core.MissHitInfoText.color.a > 0.5f));
         host.Do("call RivalModeScene.OnTouchPanelClick");
     }
 
-    [Fact]
-    public void NewSavePlaysTheTutorialThenTheRealMatchAndRecordsThePass()
+    /// <summary>
+    /// Wins two points at stage 1, then loses three in a row: the match is lost and the revive is offered.
+    /// </summary>
+    void LoseAMatchToTheRevive()
     {
-        host = TestGame.Start();
-        Assert.False(TestGame.Save.isTutorialPass);
-        Assert.True(WaitUntil(() => Scene.GetComponentsInChildren<RivalModeTutorial>().Length == 1));
-        for (int cnt = 0; cnt < 5; cnt++)
-        {
-            Return();
-        }
-        Assert.True(WaitUntil(() => Scene.GetComponentsInChildren<RivalModeRule>().Length == 1));
-        Assert.Empty(Scene.GetComponentsInChildren<RivalModeTutorial>());
-        Assert.True(TestGame.Save.isTutorialPass);
-        Assert.True(JsonUtility.FromJson<GameDb>(System.IO.File.ReadAllText(System.IO.Path.Combine(Application.persistentDataPath, "GameDb.json"))).isTutorialPass);
-        Assert.Equal("Tommy", Core.ManBNameTextLine2.text);
-    }
-
-    [Fact]
-    public void ASwingInTheWindowReturnsTheBallAndNoSwingLosesThePointUntilATapReplaysIt()
-    {
-        Start(1);
-        Hit();
-        Assert.True(WaitUntil(() => Core.SequenceState == Core.SequenceStates.To, 1f));
-        Assert.Equal(0, Scene.EnemyScore);
-
-        LosePoint();
-        Assert.Equal(1, Scene.EnemyScore);
-        Assert.True(WaitUntil(() => Core.MissHitInfoText.text == "missed!"));
-        Tap();
-        Assert.True(WaitUntil(() => Core.IsAbleToHitBack));
-        Assert.Equal(1, Scene.EnemyScore);
-        Assert.Equal(string.Empty, Core.MissHitInfoText.text == "missed!" && Core.MissHitInfoText.color.a > 0 ? "shown" : string.Empty);
-    }
-
-    [Fact]
-    public void AWonMatchSavesTheNextStageAndTheLadderShowsTheNextRival()
-    {
-        Start(1);
-        while (Scene.PlayerScore < 3)
-        {
-            Return();
-        }
-        Assert.True(WaitUntil(() => TestGame.Save.OutterStageOrder == 2));
-        Assert.Equal(0, Scene.EnemyScore);
-        Assert.Equal(2, TestGame.Save.OutterStageOrder);
-        Assert.Equal(2, JsonUtility.FromJson<GameDb>(System.IO.File.ReadAllText(System.IO.Path.Combine(Application.persistentDataPath, "GameDb.json"))).OutterStageOrder);
-        Assert.True(WaitUntil(() => Scene.Bridge.CurNameText.text == "Max" && Scene.Bridge.TitleText.text == "NEXT CHALLENGER"));
-        Assert.Equal("#8", Core.ManBNameTextLine1.text);
-    }
-
-    [Fact]
-    public void ALostMatchRevivedByAVideoGivesThePointBack()
-    {
-        Start(1);
-        ((OGAd)TechMgr.Ad).LoadVideo();
+        host = TestGame.StartAt(1);
         while (Scene.PlayerScore < 2)
         {
             Return();
@@ -138,10 +55,66 @@ public class RivalModeTests
             if (cnt > 0) Tap();
             LosePoint();
         }
-        Assert.True(WaitUntil(() => Scene.Revive.CountDownText.text == "9"));
+        Assert.True(host.WaitUntil(() => Scene.Revive.CountDownText.text == "9"));
+    }
+
+    [Fact]
+    public void NewSavePlaysTheTutorialThenTheRealMatchAndRecordsThePass()
+    {
+        host = TestGame.Start();
+        Assert.False(TestGame.Save.isTutorialPass);
+        Assert.True(host.WaitUntil(() => Scene.GetComponentsInChildren<RivalModeTutorial>().Length == 1));
+        for (int cnt = 0; cnt < 5; cnt++)
+        {
+            Return();
+        }
+        Assert.True(host.WaitUntil(() => Scene.GetComponentsInChildren<RivalModeRule>().Length == 1));
+        Assert.Empty(Scene.GetComponentsInChildren<RivalModeTutorial>());
+        Assert.True(TestGame.Save.isTutorialPass);
+        Assert.True(TestGame.OnDisk<GameDb>().isTutorialPass);
+        Assert.Equal("Tommy", Core.ManBNameTextLine2.text);
+    }
+
+    [Fact]
+    public void ASwingInTheWindowReturnsTheBallAndNoSwingLosesThePointUntilATapReplaysIt()
+    {
+        host = TestGame.StartAt(1);
+        host.Swing("RivalModeScene", Core);
+        Assert.True(host.WaitUntil(() => Core.SequenceState == Core.SequenceStates.To, 1f));
+        Assert.Equal(0, Scene.EnemyScore);
+
+        LosePoint();
+        Assert.Equal(1, Scene.EnemyScore);
+        Assert.True(host.WaitUntil(() => Core.MissHitInfoText.text == "missed!"));
+        Tap();
+        Assert.True(host.WaitUntil(() => Core.IsAbleToHitBack));
+        Assert.Equal(1, Scene.EnemyScore);
+        Assert.Equal(string.Empty, Core.MissHitInfoText.text == "missed!" && Core.MissHitInfoText.color.a > 0 ? "shown" : string.Empty);
+    }
+
+    [Fact]
+    public void AWonMatchSavesTheNextStageAndTheLadderShowsTheNextRival()
+    {
+        host = TestGame.StartAt(1);
+        while (Scene.PlayerScore < 3)
+        {
+            Return();
+        }
+        Assert.True(host.WaitUntil(() => TestGame.Save.OutterStageOrder == 2));
+        Assert.Equal(0, Scene.EnemyScore);
+        Assert.Equal(2, TestGame.Save.OutterStageOrder);
+        Assert.Equal(2, TestGame.OnDisk<GameDb>().OutterStageOrder);
+        Assert.True(host.WaitUntil(() => Scene.Bridge.CurNameText.text == "Max" && Scene.Bridge.TitleText.text == "NEXT CHALLENGER"));
+        Assert.Equal("#8", Core.ManBNameTextLine1.text);
+    }
+
+    [Fact]
+    public void ALostMatchRevivedByAVideoGivesThePointBack()
+    {
+        LoseAMatchToTheRevive();
         host.Do("call Revive.OnWatchVideoUp");
-        Assert.True(WaitUntil(() => Scene.EnemyScore == 2));
-        Assert.True(WaitUntil(() => Core.IsAbleToHitBack));
+        Assert.True(host.WaitUntil(() => Scene.EnemyScore == 2));
+        Assert.True(host.WaitUntil(() => Core.IsAbleToHitBack));
         Assert.Equal(1, TestGame.Save.NumOfReviveWatch);
     }
 
@@ -151,29 +124,29 @@ public class RivalModeTests
     [InlineData("wrong", "Wrong side!")]
     public void AMissedSwingLosesThePointAndNamesTheMiss(string swing, string missText)
     {
-        Start(1);
+        host = TestGame.StartAt(1);
         if (swing == "early")
         {
-            Assert.True(WaitUntil(() => Core.BallTrailImageTmp.transform.parent.name == "FirstBallTrail Image"));
-            Swing(true);
+            Assert.True(host.WaitUntil(() => Core.BallTrailImageTmp.transform.parent.name == "FirstBallTrail Image"));
+            host.Do("call RivalModeScene.GoLeft");
         }
         else if (swing == "late")
         {
-            Assert.True(WaitUntil(() => Core.SequenceState == Core.SequenceStates.Lose));
-            Swing(true);
+            Assert.True(host.WaitUntil(() => Core.SequenceState == Core.SequenceStates.Lose));
+            host.Do("call RivalModeScene.GoLeft");
         }
         else
         {
-            Hit(true);
+            host.Swing("RivalModeScene", Core, true);
         }
-        Assert.True(WaitUntil(() => Core.MissHitInfoText.text == missText));
+        Assert.True(host.WaitUntil(() => Core.MissHitInfoText.text == missText));
         Assert.Equal(1, Scene.EnemyScore);
     }
 
     [Fact]
     public void TheSpeedBiasDropsAfterAWonPointAndRisesAfterALostOne()
     {
-        host = TestGame.Start(db => { db.isTutorialPass = true; db.OutterStageOrder = 1; db.UserLevelType = 2; });
+        host = TestGame.StartAt(1, db => db.UserLevelType = 2);
         while (Scene.PlayerScore < 1)
         {
             Return();
@@ -196,42 +169,37 @@ public class RivalModeTests
     [InlineData(3, null)]
     public void TheRulePopUpShowsAtStagesZeroAndFiveUntilItsOKIsTapped(int stage, string ruleText)
     {
-        host = TestGame.Start(db => { db.isTutorialPass = true; db.OutterStageOrder = stage; });
+        host = TestGame.StartAt(stage, db => { db.isWin3BallToPassShow = false; db.isWin5BallToPassShow = false; });
         host.Do("wait 3");
         RivalModeRule[] rules = Scene.GetComponentsInChildren<RivalModeRule>();
         if (ruleText == null)
         {
             Assert.Empty(rules);
-            Assert.True(WaitUntil(() => Core.IsAbleToHitBack));
+            Assert.True(host.WaitUntil(() => Core.IsAbleToHitBack));
             return;
         }
         Assert.Equal(ruleText, Assert.Single(rules).RuleText.text);
-        Assert.False(WaitUntil(() => Core.IsAbleToHitBack, 3f));
+        Assert.False(host.WaitUntil(() => Core.IsAbleToHitBack, 3f));
         host.Do("call RivalModeRule.OnOKBtnClick");
         Assert.True(stage == 0 ? TestGame.Save.isWin3BallToPassShow : TestGame.Save.isWin5BallToPassShow);
-        Assert.True(WaitUntil(() => Core.IsAbleToHitBack));
+        Assert.True(host.WaitUntil(() => Core.IsAbleToHitBack));
     }
 
     [Fact]
-    public void NoThanksOnTheReviveShowsTheLadderAndRetryReplaysTheMatch()
+    public void NoThanksOnTheReviveShowsTheLadderScrolledLadderGoesBackAndRetryReplaysTheMatch()
     {
-        Start(1);
-        ((OGAd)TechMgr.Ad).LoadVideo();
-        while (Scene.PlayerScore < 2)
-        {
-            Return();
-        }
-        for (int cnt = 0; cnt < 3; cnt++)
-        {
-            if (cnt > 0) Tap();
-            LosePoint();
-        }
-        Assert.True(WaitUntil(() => Scene.Revive.CountDownText.text == "9"));
+        LoseAMatchToTheRevive();
         host.Do("call Revive.OnNoThanksClick");
-        Assert.True(WaitUntil(() => Scene.Bridge.RetryBtnImage.GetComponentInChildren<UnityEngine.UI.Text>().enabled && Scene.Bridge.RetryBtnImage.gameObject.activeInHierarchy && Scene.Bridge.WordText.text != "DEFEATED"));
+        Assert.True(host.WaitUntil(() => Scene.Bridge.RetryBtnImage.GetComponentInChildren<UnityEngine.UI.Text>().enabled && Scene.Bridge.RetryBtnImage.gameObject.activeInHierarchy && Scene.Bridge.WordText.text != "DEFEATED"));
         Assert.Equal(1, TestGame.Save.NumOfReviveClose);
+        string current = Scene.Bridge.CurNameText.text;
+        host.Do("call RivalModeBridge.Scroll 3");
+        Assert.True(TestGame.Save.IsBridgeScrolledByUser);
+        Assert.Equal(3, Scene.Bridge.ScrollCenterDiff);
+        Assert.NotEqual(current, Scene.Bridge.CurNameText.text);
         host.Do("tap RETRY");
-        Assert.True(WaitUntil(() => Scene.EnemyScore == 0 && Core.IsAbleToHitBack));
+        Assert.True(host.WaitUntil(() => Scene.Bridge.ScrollCenterDiff == 0 && Scene.Bridge.CurNameText.text == current));
+        Assert.True(host.WaitUntil(() => Scene.EnemyScore == 0 && Core.IsAbleToHitBack));
         Assert.Equal(1, TestGame.Save.OutterStageOrder);
     }
 }

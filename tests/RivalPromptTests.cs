@@ -1,27 +1,12 @@
 using System;
-using System.IO;
-using UnityEngine;
 using Xunit;
 
 /// <summary>
 /// Share-GIF and rate-us prompts, the rival and tournament endings, banner and interstitial rules,
 /// pause, resume and home, and the back key, played from prepared saves through the host.
 /// </summary>
-public class RivalPromptTests : IDisposable
+public class RivalPromptTests
 {
-    readonly TextWriter console = Console.Out;
-    readonly StringWriter output = new StringWriter();
-
-    public RivalPromptTests()
-    {
-        Console.SetOut(output);
-    }
-
-    public void Dispose()
-    {
-        Console.SetOut(console);
-    }
-
     static GameMgr Mgr
     {
         get { return Singleton<GameMgr>.Instance; }
@@ -32,49 +17,21 @@ public class RivalPromptTests : IDisposable
         get { return Mgr.RivalModeScene; }
     }
 
-    static Host StartAt(int stage, Action<GameDb> more = null)
-    {
-        return TestGame.Start(db =>
-        {
-            db.isVirginDb = false;
-            db.OutterStageOrder = stage;
-            db.isTutorialPass = true;
-            db.Tutorial_IsFirstPartPass = true;
-            db.isWin3BallToPassShow = true;
-            db.isWin5BallToPassShow = true;
-            if (more != null)
-            {
-                more(db);
-            }
-        });
-    }
-
     /// <summary>
-    /// Stops the rally in play and wins the match through the game's own hack button.
+    /// Stops the rally in play and wins or loses the match through the game's own hack buttons.
     /// </summary>
-    static void WinMatch(Host host)
+    static void EndMatch(Host host, string outcome)
     {
         host.Do("wait 4");
         host.Do("call Core.StopRun");
-        host.Do("call RivalModeScene.GameHack_Win");
-    }
-
-    static GameDb SavedOnDisk()
-    {
-        string path = Path.Combine(Environment.GetEnvironmentVariable("PERSISTENT_DATA_PATH"), "GameDb.json");
-        return JsonUtility.FromJson<GameDb>(File.ReadAllText(path));
-    }
-
-    string Output
-    {
-        get { return output.ToString(); }
+        host.Do("call RivalModeScene.GameHack_" + outcome);
     }
 
     [Fact]
     public void ShareGifPromptAfterAWonMatchSharesThroughTheNativeHelperAndCounts()
     {
-        Host host = StartAt(6);
-        WinMatch(host);
+        Host host = TestGame.StartAt(6);
+        EndMatch(host, "Win");
         host.Do("wait 5");
         Assert.True(Scene.ShareGIF.gameObject.activeSelf);
         Assert.StartsWith("Share this funny GIF", Scene.ShareGIF.MessageText.text);
@@ -82,8 +39,8 @@ public class RivalPromptTests : IDisposable
 
         host.Do("call ShareGIF.OnActionBtnClick");
         host.Do("wait 6");
-        Assert.Contains("ShareGIFLink(\"I'm Ping Pong King\", \"https://\")", Output);
-        Assert.Equal(1, SavedOnDisk().NumOfShareShare);
+        Assert.Contains("ShareGIFLink(\"I'm Ping Pong King\", \"https://\")", TestGame.Output);
+        Assert.Equal(1, TestGame.OnDisk<GameDb>().NumOfShareShare);
         Assert.True(TestGame.Save.RivalMode_GifShare[1]);
         Assert.False(Scene.ShareGIF.gameObject.activeSelf);
         Assert.Equal(7, TestGame.Save.OutterStageOrder);
@@ -95,13 +52,13 @@ public class RivalPromptTests : IDisposable
     [InlineData(7, 6, 5, true)]    // five lost matches on this stage bring it back
     public void ShareGifPromptFollowsItsStageRules(int stage, int lastShown, int lostMatches, bool shown)
     {
-        Host host = StartAt(stage, db =>
+        Host host = TestGame.StartAt(stage, db =>
         {
             db.RivalMode_LastShareShowsUp = lastShown;
             db.OutterStageRetryCount[stage] = lostMatches;
             db.NumOfRateUsShow = 1;
         });
-        WinMatch(host);
+        EndMatch(host, "Win");
         host.Do("wait 5");
         Assert.Equal(shown, Scene.ShareGIF.gameObject.activeSelf);
         if (shown)
@@ -116,17 +73,17 @@ public class RivalPromptTests : IDisposable
     [Fact]
     public void RateUsAlertAfterStageFiveAndARateOpensTheStore()
     {
-        Host host = StartAt(5);
-        WinMatch(host);
+        Host host = TestGame.StartAt(5);
+        EndMatch(host, "Win");
         host.Do("wait 7");
-        Assert.Contains("ShowAlert(\"Love This Game?\", \"Rate us, please?  :)\", \"No, thanks\", \"Rate\", 1)", Output);
+        Assert.Contains("ShowAlert(\"Love This Game?\", \"Rate us, please?  :)\", \"No, thanks\", \"Rate\", 1)", TestGame.Output);
         Assert.Equal(5, TestGame.Save.OutterStageOrder);
 
         host.Do("call OGNativeHelper.OnAlertDismissed 1,1");
         host.Do("wait 1");
-        Assert.Contains("OpenURL https://play.google.com/store/apps/details?id=", Output);
-        Assert.Contains("ShowAlert(\"Greatly Appreciated!\"", Output);
-        Assert.Equal(1, SavedOnDisk().NumOfRateUsRate);
+        Assert.Contains("OpenURL https://play.google.com/store/apps/details?id=", TestGame.Output);
+        Assert.Contains("ShowAlert(\"Greatly Appreciated!\"", TestGame.Output);
+        Assert.Equal(1, TestGame.OnDisk<GameDb>().NumOfRateUsRate);
         host.Do("wait 5");
         Assert.Equal(6, TestGame.Save.OutterStageOrder);
     }
@@ -136,13 +93,13 @@ public class RivalPromptTests : IDisposable
     [InlineData(1, 2)]  // already asked the most times: no alert at all
     public void RateUsDeclinedOrAlreadyAskedGoesOnWithoutRating(int shownBefore, int shownAfter)
     {
-        Host host = StartAt(5, db => db.NumOfRateUsShow = shownBefore);
-        WinMatch(host);
+        Host host = TestGame.StartAt(5, db => db.NumOfRateUsShow = shownBefore);
+        EndMatch(host, "Win");
         host.Do("wait 7");
-        Assert.Equal(shownBefore == 0, Output.Contains("Love This Game?"));
+        Assert.Equal(shownBefore == 0, TestGame.Output.Contains("Love This Game?"));
         host.Do("call OGNativeHelper.OnAlertDismissed 0,1");
         host.Do("wait 5");
-        Assert.DoesNotContain("OpenURL", Output);
+        Assert.DoesNotContain("OpenURL", TestGame.Output);
         Assert.Equal(0, TestGame.Save.NumOfRateUsRate);
         Assert.Equal(shownAfter, TestGame.Save.NumOfRateUsShow);
         Assert.Equal(6, TestGame.Save.OutterStageOrder);
@@ -151,16 +108,16 @@ public class RivalPromptTests : IDisposable
     [Fact]
     public void LastRivalBeatenShowsTheEndingAndTheRivalSceneThenPlaysTheTournament()
     {
-        Host host = StartAt(9, db => db.NumOfRateUsShow = 1);
-        WinMatch(host);
+        Host host = TestGame.StartAt(9, db => db.NumOfRateUsShow = 1);
+        EndMatch(host, "Win");
         host.Do("wait 9");
         Assert.Equal("You beat all 10 rivals!", Scene.Ending.TitleText.text);
-        Assert.True(SavedOnDisk().IsRivalModeComplete);
+        Assert.True(TestGame.OnDisk<GameDb>().IsRivalModeComplete);
 
         host.Do("call RivalModeEnding.OnShareBtnClick");
         host.Do("call RivalModeEnding.OnHomeBtnClick");
         host.Do("wait 1");
-        Assert.Contains("ShareGIFLink(\"You beat all 10 rivals!\"", Output);
+        Assert.Contains("ShareGIFLink(\"You beat all 10 rivals!\"", TestGame.Output);
         Assert.Null(Mgr.CurScene);
         Assert.False(Scene.gameObject.activeSelf);
 
@@ -176,17 +133,17 @@ public class RivalPromptTests : IDisposable
     [Fact]
     public void TournamentFinalWonShowsTheTournamentEnding()
     {
-        Host host = StartAt(9, db =>
+        Host host = TestGame.StartAt(9, db =>
         {
             db.IsRivalModeComplete = true;
             db.isTournamentModeEnter = true;
             db.OGTournamentStageOrder = 5;
         });
         Assert.Equal(GameMgr.GameMode.OGTournamentMode, Mgr.curGameMode);
-        WinMatch(host);
+        EndMatch(host, "Win");
         host.Do("wait 9");
         Assert.Equal("Ping Pong King!", Scene.Ending.TitleText.text);
-        Assert.True(SavedOnDisk().isTournamentModeComplete);
+        Assert.True(TestGame.OnDisk<GameDb>().isTournamentModeComplete);
     }
 
     [Theory]
@@ -195,13 +152,11 @@ public class RivalPromptTests : IDisposable
     [InlineData(1, true, false)]   // ads removed
     public void BannerShowsAfterALostMatchFromItsStageUnlessAdsAreRemoved(int stage, bool removeAds, bool shown)
     {
-        Host host = StartAt(stage, db => db.IsRemoveAds = removeAds);
-        host.Do("wait 4");
-        host.Do("call Core.StopRun");
-        host.Do("call RivalModeScene.GameHack_Lose");
+        Host host = TestGame.StartAt(stage, db => db.IsRemoveAds = removeAds);
+        EndMatch(host, "Lose");
         host.Do("wait 6");
         Assert.Equal(shown, Mgr.IsBannerShow);
-        Assert.Equal(shown, Output.Contains("[Ads] banner shown"));
+        Assert.Equal(shown, TestGame.Output.Contains("[Ads] banner shown"));
     }
 
     /// <summary>
@@ -211,11 +166,11 @@ public class RivalPromptTests : IDisposable
     [Fact]
     public void InterstitialShowsAtTheFirstLostMatchPastItsAttempt()
     {
-        Host host = StartAt(1, db => db.LastInterstitialShowTimeInSeconds = -1000);
+        Host host = TestGame.StartAt(1, db => db.LastInterstitialShowTimeInSeconds = -1000);
         host.Do("wait 1");
         for (int match = 0; match < 2; match++)
         {
-            Assert.DoesNotContain("interstitial opening", Output);
+            Assert.DoesNotContain("interstitial opening", TestGame.Output);
             host.Do("wait 6");
             host.Do("call RivalModeScene.OnTouchPanelClick");
             host.Do("wait 3");
@@ -224,8 +179,8 @@ public class RivalPromptTests : IDisposable
             host.Do("call RivalModeScene.OnRetryBtnCLick");
         }
         Assert.Equal(6, Mgr.numOfAttempt);
-        Assert.Contains("interstitial opening", Output);
-        Assert.Equal(1, SavedOnDisk().NumOfInterstitialShow);
+        Assert.Contains("interstitial opening", TestGame.Output);
+        Assert.Equal(1, TestGame.OnDisk<GameDb>().NumOfInterstitialShow);
     }
 
     [Theory]
@@ -236,25 +191,21 @@ public class RivalPromptTests : IDisposable
     [InlineData(3, -1000f, false, true, false)]   // another ad showing
     public void InterstitialRules(int attemptsBefore, float lastShown, bool removeAds, bool adShowing, bool shown)
     {
-        Host host = StartAt(1, db =>
+        Host host = TestGame.StartAt(1, db =>
         {
             db.LastInterstitialShowTimeInSeconds = lastShown;
             db.IsRemoveAds = removeAds;
         });
         Mgr.numOfAttempt = attemptsBefore;
         Mgr.isAdsShowing = adShowing;
+        EndMatch(host, "Lose");
         host.Do("wait 4");
-        host.Do("call Core.StopRun");
-        host.Do("call RivalModeScene.GameHack_Lose");
-        host.Do("wait 4");
-        Assert.Equal(shown, Output.Contains("interstitial opening"));
+        Assert.Equal(shown, TestGame.Output.Contains("interstitial opening"));
         if (shown)
         {
             // The next one is due three attempts later.
             host.Do("call RivalModeScene.OnRetryBtnCLick");
-            host.Do("wait 4");
-            host.Do("call Core.StopRun");
-            host.Do("call RivalModeScene.GameHack_Lose");
+            EndMatch(host, "Lose");
             host.Do("wait 4");
             Assert.Equal(1, TestGame.Save.NumOfInterstitialShow);
         }
@@ -263,7 +214,7 @@ public class RivalPromptTests : IDisposable
     [Fact]
     public void SettingsButtonPausesResumesAndGoesHome()
     {
-        Host host = StartAt(1);
+        Host host = TestGame.StartAt(1);
         host.Do("wait 4.5");
         host.Do("call SettingController.OnSettingBtnDown");
         Assert.True(Scene.BTCore.IsGamePause);
@@ -289,7 +240,7 @@ public class RivalPromptTests : IDisposable
     [Fact]
     public void BackKeyPausesAndResumesInPlay()
     {
-        Host host = StartAt(1);
+        Host host = TestGame.StartAt(1);
         host.Do("wait 4.5");
         host.Do("key escape");
         Assert.True(Scene.BTCore.IsGamePause);
@@ -301,8 +252,8 @@ public class RivalPromptTests : IDisposable
     [Fact]
     public void BackKeyIsIgnoredWhileTheSceneForbidsIt()
     {
-        Host host = StartAt(6);
-        WinMatch(host);
+        Host host = TestGame.StartAt(6);
+        EndMatch(host, "Win");
         host.Do("wait 2.5");
         Assert.False(Mgr.canBack);
         host.Do("key escape");
@@ -313,7 +264,7 @@ public class RivalPromptTests : IDisposable
     [Fact]
     public void BackKeyPressesOkOnTheRuleAndNoThanksOnTheRevive()
     {
-        Host host = StartAt(0, db => db.isWin3BallToPassShow = false);
+        Host host = TestGame.StartAt(0, db => db.isWin3BallToPassShow = false);
         host.Do("wait 3");
         RivalModeRule rule = Scene.GetComponentInChildren<RivalModeRule>();
         Assert.True(rule.gameObject.activeSelf);
@@ -322,11 +273,9 @@ public class RivalPromptTests : IDisposable
         host.Do("wait 3");
         Assert.Equal("READY", Scene.BTCore.ReadyText.text);
 
-        host = StartAt(1);
+        host = TestGame.StartAt(1);
         Mgr.IsTestingRevive = true;
-        host.Do("wait 4");
-        host.Do("call Core.StopRun");
-        host.Do("call RivalModeScene.GameHack_Lose");
+        EndMatch(host, "Lose");
         host.Do("wait 3");
         Assert.True(Scene.Revive.gameObject.activeSelf);
         host.Do("key escape");

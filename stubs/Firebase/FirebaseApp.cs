@@ -21,14 +21,11 @@ namespace Firebase
 
 		public void ContinueWith(Action<DependencyTask> continuation)
 		{
-			Action once = null;
-			once = () =>
+			Engine.NextFrame(() =>
 			{
-				Engine.OnFrame -= once;
 				Debug.Log("[Firebase] dependencies " + Result);
 				continuation(this);
-			};
-			Engine.OnFrame += once;
+			});
 		}
 	}
 }

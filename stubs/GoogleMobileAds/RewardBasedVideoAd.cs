@@ -2,10 +2,9 @@
 using System;
 using UnityEngine;
 
-#pragma warning disable 0067 // OnAdLeavingApplication: nobody taps a stand-in ad
 namespace GoogleMobileAds.Api
 {
-	public class RewardBasedVideoAd
+	public class RewardBasedVideoAd : AdBase
 	{
 		public static RewardBasedVideoAd Instance { get; private set; } = new RewardBasedVideoAd();
 
@@ -14,36 +13,15 @@ namespace GoogleMobileAds.Api
 			Engine.Resetting += () => Instance = new RewardBasedVideoAd();
 		}
 
-		public event EventHandler<EventArgs> OnAdLoaded;
-		public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
-		public event EventHandler<EventArgs> OnAdOpening;
-		public event EventHandler<EventArgs> OnAdClosed;
-		public event EventHandler<EventArgs> OnAdLeavingApplication;
 		public event EventHandler<Reward> OnAdRewarded;
 
-		bool loaded;
-
-		RewardBasedVideoAd()
+		RewardBasedVideoAd() : base("video")
 		{
 		}
 
 		public void LoadAd(AdRequest request, string adUnitId)
 		{
-			Debug.Log("[Ads] video request (" + adUnitId + ") " + request);
-			AdFrames.Next(() =>
-			{
-				if (string.IsNullOrEmpty(adUnitId))
-				{
-					Debug.Log("[Ads] video failed to load: invalid unit id");
-					if (OnAdFailedToLoad != null)
-						OnAdFailedToLoad(this, new AdFailedToLoadEventArgs { Message = "invalid unit id" });
-					return;
-				}
-				loaded = true;
-				Debug.Log("[Ads] video loaded");
-				if (OnAdLoaded != null)
-					OnAdLoaded(this, EventArgs.Empty);
-			});
+			Load(request, adUnitId);
 		}
 
 		public bool IsLoaded()
@@ -53,29 +31,11 @@ namespace GoogleMobileAds.Api
 
 		public void Show()
 		{
-			if (!loaded)
+			Play(() =>
 			{
-				Debug.Log("[Ads] video not ready");
-				return;
-			}
-			loaded = false;
-			AdFrames.Next(() =>
-			{
-				Debug.Log("[Ads] video opening");
-				if (OnAdOpening != null)
-					OnAdOpening(this, EventArgs.Empty);
-				AdFrames.Next(() =>
-				{
-					Debug.Log("[Ads] video rewarded: 1 coins");
-					if (OnAdRewarded != null)
-						OnAdRewarded(this, new Reward { Type = "coins", Amount = 1 });
-					AdFrames.Next(() =>
-					{
-						Debug.Log("[Ads] video closed");
-						if (OnAdClosed != null)
-							OnAdClosed(this, EventArgs.Empty);
-					});
-				});
+				Debug.Log("[Ads] video rewarded: 1 coins");
+				if (OnAdRewarded != null)
+					OnAdRewarded(this, new Reward { Type = "coins", Amount = 1 });
 			});
 		}
 

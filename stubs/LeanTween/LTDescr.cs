@@ -8,8 +8,9 @@ public class LTDescr
 
     internal GameObject target;
     internal bool hasTarget, removed;
-    internal float time, passed;
-    internal Func<Action<float>> init;
+    readonly float time;
+    float passed;
+    readonly Func<Action<float>> init;
     Action<float> apply;
     Action onComplete;
     LeanTweenType ease = LeanTweenType.linear;

@@ -8,8 +8,12 @@ using UnityEngine.UI;
 public static class LeanTween
 {
     static readonly List<LTDescr> tweens = new List<LTDescr>();
-    static bool hooked;
-    static float lastTime;
+
+    static LeanTween()
+    {
+        Engine.OnFrame += Update;
+        Engine.Resetting += cancelAll;
+    }
 
     public static LTDescr moveLocal(GameObject go, Vector3 to, float time)
     {
@@ -101,8 +105,6 @@ public static class LeanTween
 
     static LTDescr Add(GameObject go, float time, Func<Action<float>> init)
     {
-        if (!hooked) { hooked = true; Engine.OnFrame += Update; }
-        DropOnClockReset();
         var t = new LTDescr(go, time, init);
         tweens.Add(t);
         return t;
@@ -110,16 +112,8 @@ public static class LeanTween
 
     static void Remove(LTDescr t) { t.removed = true; tweens.Remove(t); }
 
-    // Engine.Reset sets the clock back: tweens of the earlier run are dropped.
-    static void DropOnClockReset()
-    {
-        if (Time.time < lastTime) cancelAll();
-        lastTime = Time.time;
-    }
-
     static void Update()
     {
-        DropOnClockReset();
         float dt = Time.deltaTime;
         foreach (LTDescr t in tweens.ToList())
         {

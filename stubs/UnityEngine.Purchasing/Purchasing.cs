@@ -5,10 +5,10 @@ using System.Linq;
 
 namespace UnityEngine.Purchasing
 {
-	public enum ProductType { Consumable, NonConsumable, Subscription }
+	public enum ProductType { Consumable, NonConsumable }
 	public enum PurchaseFailureReason { PaymentDeclined, DuplicateTransaction }
-	public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable, AppNotKnown }
-	public enum PurchaseProcessingResult { Complete, Pending }
+	public enum InitializationFailureReason { PurchasingUnavailable }
+	public enum PurchaseProcessingResult { Complete }
 
 	public interface IStoreListener
 	{
@@ -37,16 +37,14 @@ namespace UnityEngine.Purchasing
 	public class ProductDefinition
 	{
 		public string id { get; private set; }
-		public string storeSpecificId { get; private set; }
+		public string storeSpecificId { get { return id; } }
 		public ProductType type { get; private set; }
-		public bool enabled { get; private set; }
+		public bool enabled { get { return true; } }
 
-		public ProductDefinition(string id, ProductType type)
+		internal ProductDefinition(string id, ProductType type)
 		{
 			this.id = id;
-			storeSpecificId = id;
 			this.type = type;
-			enabled = true;
 		}
 	}
 
@@ -56,7 +54,7 @@ namespace UnityEngine.Purchasing
 		public bool availableToPurchase { get; private set; }
 		public string receipt { get; private set; }
 
-		public Product(ProductDefinition definition, bool availableToPurchase, string receipt)
+		internal Product(ProductDefinition definition, bool availableToPurchase, string receipt)
 		{
 			this.definition = definition;
 			this.availableToPurchase = availableToPurchase;
@@ -120,18 +118,11 @@ namespace UnityEngine.Purchasing
 		{
 			Store store = new Store(listener, new ProductCollection(builder.definitions));
 			Debug.Log("[Billing] initializing: " + string.Join(", ", builder.definitions.Select(d => d.id + " (" + d.type + ")")));
-			Later(() =>
+			Engine.NextFrame(() =>
 			{
 				Debug.Log("[Billing] initialized");
 				listener.OnInitialized(store, store);
 			});
-		}
-
-		internal static void Later(Action action)
-		{
-			Action once = null;
-			once = () => { Engine.OnFrame -= once; action(); };
-			Engine.OnFrame += once;
 		}
 
 		class Store : IStoreController, IExtensionProvider, IAppleExtensions
@@ -149,7 +140,7 @@ namespace UnityEngine.Purchasing
 			public void InitiatePurchase(Product product)
 			{
 				Debug.Log("[Billing] purchase " + product.definition.id + ": payment declined");
-				Later(() => listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined));
+				Engine.NextFrame(() => listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined));
 			}
 
 			public T GetExtension<T>()
@@ -160,7 +151,7 @@ namespace UnityEngine.Purchasing
 			public void RestoreTransactions(Action<bool> callback)
 			{
 				Debug.Log("[Billing] restore: nothing to restore");
-				Later(() => callback(true));
+				Engine.NextFrame(() => callback(true));
 			}
 		}
 	}

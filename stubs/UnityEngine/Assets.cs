@@ -24,7 +24,7 @@ namespace UnityEngine
                     foreach (string ext in new[] { ".txt", ".json", ".xml", ".bytes" })
                     {
                         string file = Path.Combine(AppContext.BaseDirectory, "Resources", path + ext);
-                        if (File.Exists(file)) { found = new TextAsset(File.ReadAllBytes(file)) { name = Path.GetFileName(path) }; break; }
+                        if (File.Exists(file)) { found = new TextAsset(File.ReadAllText(file)) { name = Path.GetFileName(path) }; break; }
                     }
                 }
                 if (found != null) loaded[key] = found;
@@ -37,11 +37,9 @@ namespace UnityEngine
 
     public class TextAsset : Object
     {
-        readonly byte[] data;
-        internal TextAsset(byte[] data) { this.data = data; }
-        TextAsset() : this(new byte[0]) { }
-        public string text { get { return Encoding.UTF8.GetString(data); } }
-        public byte[] bytes { get { return data; } }
+        internal TextAsset(string text) { this.text = text; }
+        TextAsset() : this("") { }
+        public string text { get; private set; }
     }
 
     public enum TextureFormat { RGB24 = 3 }
@@ -118,12 +116,11 @@ namespace UnityEngine
 
     public class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
-            return new Sprite { texture = texture, rect = rect, name = texture.name };
+            return new Sprite { rect = rect, name = texture.name };
         }
     }
 
@@ -131,12 +128,9 @@ namespace UnityEngine
 
     public class AudioSource : Behaviour
     {
-        public AudioClip clip { get; set; }
         public float volume { get; set; } = 1f;
 
-        public void Play() { Console.WriteLine("Sound: " + (clip == null ? "(none)" : clip.name)); }
-        public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1f); }
-        public void PlayOneShot(AudioClip clip, float volumeScale) { Console.WriteLine("Sound: " + (clip == null ? "(none)" : clip.name)); }
+        public void PlayOneShot(AudioClip clip) { Console.WriteLine("Sound: " + (clip == null ? "(none)" : clip.name)); }
     }
 
     public class Canvas : Behaviour { }

@@ -38,7 +38,6 @@ namespace UnityEngine
             get { return m_enabled; }
             set { if (m_enabled != value) { m_enabled = value; Engine.EnabledChanged(this); } }
         }
-        public bool isActiveAndEnabled { get { return m_enabled && m_go.activeInHierarchy; } }
     }
 
     // Every GameObject here carries a RectTransform (UI scenes), so both types answer for it.
@@ -57,9 +56,7 @@ namespace UnityEngine
             set { localEulerAngles = ReferenceEquals(m_parent, null) ? value : value - m_parent.eulerAngles; }
         }
 
-        public Transform parent { get { return m_parent; } set { SetParent(value); } }
-        public int childCount { get { return m_children.Count; } }
-        public Transform GetChild(int index) { return m_children[index]; }
+        public Transform parent { get { return m_parent; } }
 
         public void SetParent(Transform parent) { SetParent(parent, true); }
         public void SetParent(Transform parent, bool worldPositionStays)

@@ -1,6 +1,5 @@
 // Stand-in for the Unity player loop: the host steps frames and drives the MonoBehaviour life cycle (engine not available).
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -22,7 +21,7 @@ namespace UnityEngine
         /// <summary>The live root objects of the scene.</summary>
         public static IEnumerable<GameObject> Roots
         {
-            get { return objects.Where(o => !o.destroyed && !o.asset && ReferenceEquals(o.transform.m_parent, null)).ToList(); }
+            get { return objects.Where(o => !o.asset && ReferenceEquals(o.transform.m_parent, null)).ToList(); }
         }
 
         /// <summary>Runs the given number of frames of 1/60 s on the simulated clock.</summary>
@@ -40,7 +39,7 @@ namespace UnityEngine
             {
                 if (!mb.on || mb.started) continue;
                 mb.started = true;
-                if (Send(mb, "Start") is IEnumerator routine) mb.StartCoroutine(routine);
+                Send(mb, "Start");
             }
             foreach (MonoBehaviour mb in behaviours.ToArray())
                 if (mb.on && mb.started) Send(mb, "Update");
@@ -52,10 +51,10 @@ namespace UnityEngine
             inFrame = inEndOfFrame = false;
         }
 
-        /// <summary>Destroys every object (without callbacks), sets the clock back to 0 and drops pending input and coroutines.</summary>
         /// <summary>Raised by Reset, for stand-ins that keep state of their own (the ad SDK's shared video).</summary>
         public static event Action Resetting;
 
+        /// <summary>Destroys every object (without callbacks), sets the clock back to 0 and drops pending input and coroutines.</summary>
         public static void Reset()
         {
             if (Resetting != null) Resetting();
@@ -84,6 +83,14 @@ namespace UnityEngine
 
         internal static double Now { get { return frame * FrameSeconds; } }
 
+        // Runs the action once, in the next frame's OnFrame (the service stand-ins' asynchronous answers).
+        internal static void NextFrame(Action action)
+        {
+            Action once = null;
+            once = () => { OnFrame -= once; action(); };
+            OnFrame += once;
+        }
+
         internal static MethodInfo FindMethod(Type type, string name, int argc)
         {
             var key = (type, name, argc);
@@ -108,12 +115,12 @@ namespace UnityEngine
 
         internal static Component AddComponent(GameObject go, Type type)
         {
-            var placeholders = new List<GameObject>();
-            Component c = Scene.Create(go, type, placeholders);
+            int placeholdersFrom = go.transform.m_children.Count;
+            Component c = Scene.Create(go, type);
             if (go.activeInHierarchy)
             {
                 if (c is MonoBehaviour mb) Activate(mb);
-                foreach (GameObject child in placeholders) Wake(child);
+                foreach (Transform child in go.transform.m_children.Skip(placeholdersFrom).ToArray()) Wake(child.gameObject);
             }
             return c;
         }
@@ -173,50 +180,29 @@ namespace UnityEngine
                 DestroyTree(go);
                 go.transform.Attach(null);
             }
-            else if (obj is Transform) Debug.LogError("Can't destroy Transform component.");
-            else if (obj is Component c)
-            {
-                DestroyComponent(c);
-                c.gameObject.components.Remove(c);
-            }
             else obj.destroyed = true;
         }
 
         static void DestroyTree(GameObject go)
         {
             foreach (Transform child in go.transform.m_children.ToArray()) DestroyTree(child.gameObject);
-            foreach (Component c in go.components.ToArray()) DestroyComponent(c);
+            foreach (Component c in go.components.ToArray())
+            {
+                if (c is MonoBehaviour mb) { Disable(mb, true); behaviours.Remove(mb); }
+                c.destroyed = true;
+            }
             go.destroyed = true;
             objects.Remove(go);
         }
 
-        static void DestroyComponent(Component c)
-        {
-            if (c is MonoBehaviour mb)
-            {
-                Disable(mb, true);
-                if (mb.awake == 2) Send(mb, "OnDestroy");
-                behaviours.Remove(mb);
-            }
-            c.destroyed = true;
-        }
-
-        internal static Object Clone(Object original, Transform parent)
+        internal static GameObject Clone(GameObject original, Transform parent)
         {
             if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
-            GameObject source = original is Component oc ? oc.gameObject : original as GameObject;
-            if (source == null)
-            {
-                Object copy = original.ShallowCopy();
-                copy.name = original.name + "(Clone)";
-                return copy;
-            }
-            var map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
-            GameObject root = Scene.CloneTree(source, map);
-            root.name = source.name + "(Clone)";
+            GameObject root = Scene.CloneTree(original);
+            root.name = original.name + "(Clone)";
             root.transform.Attach(parent);
             Wake(root);
-            return map[original];
+            return root;
         }
     }
 }

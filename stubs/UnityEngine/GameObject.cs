@@ -11,7 +11,6 @@ namespace UnityEngine
         internal bool blank, asset;
         bool m_active = true;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, true) { }
         internal GameObject(string name, bool withTransform)
         {
@@ -46,12 +45,11 @@ namespace UnityEngine
 
         public T AddComponent<T>() where T : Component { return (T)Engine.AddComponent(this, typeof(T)); }
 
-        public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
-        public Component GetComponent(Type type)
+        public T GetComponent<T>()
         {
             foreach (Component c in components)
-                if (type.IsInstanceOfType(c) && !c.destroyed) return c;
-            return blank ? AddMissing(type) : null;
+                if (c is T found && !c.destroyed) return found;
+            return (T)(object)(blank ? AddMissing(typeof(T)) : null);
         }
 
         public T GetComponentInChildren<T>()

@@ -11,17 +11,17 @@ namespace UnityEngine
         internal bool started, on;
 
         public Coroutine StartCoroutine(IEnumerator routine) { return Coroutines.Start(this, routine, null); }
-        public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
-        public Coroutine StartCoroutine(string methodName, object value)
+        public Coroutine StartCoroutine(string methodName) { return StartNamed(methodName); }
+        public Coroutine StartCoroutine(string methodName, object value) { return StartNamed(methodName, value); }
+
+        Coroutine StartNamed(string methodName, params object[] args)
         {
-            MethodInfo m = Engine.FindMethod(GetType(), methodName, value == null ? 0 : 1)
-                ?? Engine.FindMethod(GetType(), methodName, value == null ? 1 : 0);
+            MethodInfo m = Engine.FindMethod(GetType(), methodName, args.Length);
             if (m == null)
             {
                 Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
                 return null;
             }
-            object[] args = m.GetParameters().Length == 0 ? null : new[] { value };
             return Coroutines.Start(this, (IEnumerator)m.Invoke(this, args), methodName);
         }
 

@@ -12,7 +12,6 @@ namespace UnityEngine
 
         static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.destroyed; }
 
-        public static implicit operator bool(Object o) { return !IsNull(o); }
         public static bool operator ==(Object a, Object b)
         {
             if (IsNull(a) || IsNull(b)) return IsNull(a) && IsNull(b);
@@ -25,8 +24,8 @@ namespace UnityEngine
 
         internal Object ShallowCopy() { return (Object)MemberwiseClone(); }
 
-        public static T Instantiate<T>(T original) where T : Object { return (T)Engine.Clone(original, null); }
-        public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Engine.Clone(original, parent); }
+        public static GameObject Instantiate(GameObject original) { return Engine.Clone(original, null); }
+        public static GameObject Instantiate(GameObject original, Transform parent) { return Engine.Clone(original, parent); }
         public static void Destroy(Object obj) { Engine.Destroy(obj); }
     }
 
@@ -36,7 +35,6 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
     public class HeaderAttribute : Attribute
     {
-        public readonly string header;
-        public HeaderAttribute(string header) { this.header = header; }
+        public HeaderAttribute(string header) { }
     }
 }

@@ -9,12 +9,11 @@ namespace UnityEngine
     {
         public static float time { get { return (float)Engine.Now; } }
         public static float deltaTime { get { return (float)Engine.FrameSeconds; } }
-        public static int frameCount { get { return Engine.frame; } }
     }
 
     public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, IPhonePlayer = 8, Android = 11 }
 
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+    public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork }
 
     public static class Application
     {
@@ -64,12 +63,8 @@ namespace UnityEngine
 
     public static class PlayerPrefs
     {
-        static readonly Dictionary<string, string> strings = new Dictionary<string, string>();
-
-        public static string GetString(string key, string defaultValue)
-        {
-            lock (strings) return strings.TryGetValue(key, out string value) ? value : defaultValue;
-        }
+        // Nothing here ever stores a preference.
+        public static string GetString(string key, string defaultValue) { return defaultValue; }
     }
 
     public static class Debug

@@ -22,7 +22,7 @@ namespace UnityEngine
             return chain;
         }
 
-        internal static Component Create(GameObject go, Type type, List<GameObject> placeholders)
+        internal static Component Create(GameObject go, Type type)
         {
             var c = (Component)Activator.CreateInstance(type, true);
             c.m_go = go;
@@ -31,7 +31,7 @@ namespace UnityEngine
             if (filling.Count < MaxDepth)
             {
                 filling.Add(type);
-                try { Fill(c, placeholders); }
+                try { Fill(c); }
                 finally { filling.RemoveAt(filling.Count - 1); }
             }
             return c;
@@ -39,7 +39,7 @@ namespace UnityEngine
 
         static bool Cyclic(Type type) { return filling.Any(t => type.IsAssignableFrom(t)); }
 
-        static void Fill(Component c, List<GameObject> placeholders)
+        static void Fill(Component c)
         {
             foreach (FieldInfo f in GameTypes(c.GetType()).SelectMany(t => t.GetFields(Fields)))
             {
@@ -49,7 +49,7 @@ namespace UnityEngine
                 if (typeof(Object).IsAssignableFrom(ft))
                 {
                     if (value as Object == null && !Cyclic(ft))
-                        f.SetValue(c, Blank(c.gameObject, f.Name, ft, placeholders));
+                        f.SetValue(c, Blank(c.gameObject, f.Name, ft));
                 }
                 else if (ft.IsArray && typeof(Object).IsAssignableFrom(ft.GetElementType()))
                 {
@@ -57,7 +57,7 @@ namespace UnityEngine
                     var array = (Array)value ?? Array.CreateInstance(ft.GetElementType(), 10);
                     for (int i = 0; i < array.Length; i++)
                         if (array.GetValue(i) as Object == null)
-                            array.SetValue(Blank(c.gameObject, f.Name + i, ft.GetElementType(), placeholders), i);
+                            array.SetValue(Blank(c.gameObject, f.Name + i, ft.GetElementType()), i);
                     f.SetValue(c, array);
                 }
                 else if (value == null && ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))
@@ -65,7 +65,7 @@ namespace UnityEngine
             }
         }
 
-        static Object Blank(GameObject parent, string name, Type type, List<GameObject> placeholders)
+        static Object Blank(GameObject parent, string name, Type type)
         {
             if (type.IsAbstract) return null;
             if (type != typeof(GameObject) && !typeof(Component).IsAssignableFrom(type))
@@ -76,14 +76,14 @@ namespace UnityEngine
             }
             var child = new GameObject(name) { blank = true };
             child.transform.Attach(parent.transform);
-            placeholders?.Add(child);
             if (type == typeof(GameObject)) return child;
             if (typeof(Transform).IsAssignableFrom(type)) return child.transform;
-            return Create(child, type, null);
+            return Create(child, type);
         }
 
-        internal static GameObject CloneTree(GameObject source, Dictionary<Object, Object> map)
+        internal static GameObject CloneTree(GameObject source)
         {
+            var map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
             GameObject root = Copy(source, map);
             foreach (var pair in map)
                 if (pair.Value is Component c)

@@ -20,14 +20,11 @@ namespace UnityEngine
         public WWW(string url) : this(url, null, null) { }
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {
-            this.url = url;
-            task = Task.Run(() => Fetch(postData, headers));
+            task = Task.Run(() => Fetch(url, postData, headers));
         }
 
-        public string url { get; private set; }
-        public bool isDone { get { return task.IsCompleted; } }
-        public string error { get { return isDone ? m_error : null; } }
-        public byte[] bytes { get { return isDone ? m_bytes : new byte[0]; } }
+        public string error { get { return task.IsCompleted ? m_error : null; } }
+        public byte[] bytes { get { return task.IsCompleted ? m_bytes : new byte[0]; } }
         public string text { get { return Encoding.UTF8.GetString(bytes); } }
         public int bytesDownloaded { get { return bytes.Length; } }
 
@@ -39,7 +36,7 @@ namespace UnityEngine
             if (!task.Wait(TimeSpan.FromSeconds(15))) m_error = "Request timeout";
         }
 
-        async Task Fetch(byte[] postData, Dictionary<string, string> headers)
+        async Task Fetch(string url, byte[] postData, Dictionary<string, string> headers)
         {
             try
             {
