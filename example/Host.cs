@@ -70,16 +70,21 @@ public class Host {
 	public void Do(string line) {
 		string[] parts = line.Trim().Split(new[] { ' ' }, 2);
 		string arg = parts.Length > 1 ? parts[1].Trim() : string.Empty;
-		switch (parts[0]) {
-			case "": return;
-			case "wait": Engine.Step((int)Math.Round(double.Parse(arg, CultureInfo.InvariantCulture) * OGKey.GameFps)); break;
-			case "call": Call(arg); break;
-			case "tap": Tap(arg); break;
-			case "key": Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), arg, true)); Engine.Step(1); break;
-			case "pause": Engine.Pause(true); break;
-			case "resume": Engine.Pause(false); break;
-			case "show": Show(); return;
-			default: Console.WriteLine("? commands: wait SECONDS | call TYPE.METHOD [ARGS] | tap LABEL | key escape | pause | resume | show"); return;
+		try {
+			switch (parts[0]) {
+				case "": return;
+				case "wait": Engine.Step((int)Math.Round(double.Parse(arg, CultureInfo.InvariantCulture) * OGKey.GameFps)); break;
+				case "call": Call(arg); break;
+				case "tap": Tap(arg); break;
+				case "key": Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), arg, true)); Engine.Step(1); break;
+				case "pause": Engine.Pause(true); break;
+				case "resume": Engine.Pause(false); break;
+				case "show": Show(); return;
+				default: Console.WriteLine("? commands: wait SECONDS | call TYPE.METHOD [ARGS] | tap LABEL | key escape | pause | resume | show"); return;
+			}
+		} catch (Exception e) {
+			// As Unity logs an exception thrown by a callback and runs on.
+			Debug.LogError((e is TargetInvocationException ? e.InnerException : e).ToString());
 		}
 		PrintChanges();
 	}

@@ -2,8 +2,7 @@
 /// A crossable app: its saved data and its config side by side.
 /// </summary>
 [System.Serializable]
-public class CsApp
-{
+public class CsApp {
     public CsAppData appData;
     public CsAppConfig appConfig;
     public bool IsClickedYes;

@@ -2,8 +2,7 @@
 /// One app of the downloaded cross-sell config (a csAppConfig element).
 /// </summary>
 [System.Serializable]
-public class CsAppConfig
-{
+public class CsAppConfig {
     public string sku;
     public string appTitle;
     public string itunesAppId;

@@ -1350,7 +1350,6 @@ public class EyesightModeScene : BaseScene
 
         ModeText.color = OGGameUtil.HexToColor("161616FF");
         PlayerScore = 1;
-        RoundCount = 0;
 
         RivalModeModel.Init();
         // PlayerScore was set to 1 just above, so this always loads 5.

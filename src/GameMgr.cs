@@ -85,8 +85,8 @@ public class GameMgr : MonoBehaviour
     }
 
     /// <summary>
-    /// Hides the current scene's view and shows this one's; null shows none (home). The rival scene
-    /// plays the tournament once the rival ladder is complete.
+    /// Hides the current scene's view and the endless mode list and shows this one's; null shows
+    /// none (home). The rival scene plays the tournament once the rival ladder is complete.
     /// </summary>
     public void ShowScene(BaseScene scene)
     {
@@ -95,6 +95,7 @@ public class GameMgr : MonoBehaviour
             CurScene.gameObject.SetActive(false);
         }
         CurScene = scene;
+        EndlessModeListGroup.SetActive(false);
         curSceneEnum = SceneEnum.None;
         canBack = false;
         if (scene == RivalModeScene)
@@ -135,7 +136,12 @@ public class GameMgr : MonoBehaviour
                 rule.OnOKBtnClick();
                 break;
             case SceneEnum.RivalModeScene_ReviveShow:
-                RivalModeScene.Revive.OnNoThanksClick();
+                // As for a tap: once closing, the offer takes no input, so a second press during
+                // the fade does not count the close twice.
+                if (RivalModeScene.Revive.NoThanksText.raycastTarget)
+                {
+                    RivalModeScene.Revive.OnNoThanksClick();
+                }
                 break;
             case SceneEnum.EyesightModeScene_Retry:
             case SceneEnum.ConcentrateModeScene_Retry:

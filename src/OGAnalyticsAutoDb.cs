@@ -3,8 +3,7 @@
 /// sampling roll (0 to 100, drawn once).
 /// </summary>
 [System.Serializable]
-public class OGAnalyticsAutoDb
-{
+public class OGAnalyticsAutoDb {
     public string userGuid;
     public int viralSurveyScore = -1;
     public float samplingRoll;

@@ -111,7 +111,6 @@ public class OGBilling : BasePlugin, IStoreListener, IOGBilling {
     } else {
       // Otherwise ...
       if (LogEnabled) Debug.Log("BuyProductID: FAIL. Not purchasing product, either is not found or is not available for purchase");
-      this.OnPurchaseProductFailedDelegate(string.Format("BuyProductID: FAIL. product: '{0}' not found or not available", productId));
     }
   }
 

@@ -6,8 +6,7 @@ using System.Xml.Serialization;
 /// "key:sku1,sku2,..." with a priority key or "*".
 /// </summary>
 [System.Serializable]
-public class OGCrossSellConfig
-{
+public class OGCrossSellConfig {
     public string configSource;
     public int configVersion;
 

@@ -4,8 +4,7 @@ using System.Collections.Generic;
 /// The cross-sell save: per-app data, the skus the user tapped yes on, and the remove-ad switch.
 /// </summary>
 [System.Serializable]
-public class OGCrossSellDb
-{
+public class OGCrossSellDb {
     public int dbCrossSellDsVersion;
     public bool isDisableFullAd;
     public string clickedYesStrings = string.Empty;

@@ -143,7 +143,7 @@ public class OGNativeHelper : BasePlugin, IOGNativeHelper
             // The flag is set so the next resume is treated as a return from the store.
             isAppStoreOpened = true;
             Debug.Log("IMO-2");
-            Application.OpenURL("https://play.google.com/store/apps/details?id=com.example.secondgame");
+            Application.OpenURL("https://play.google.com/store/apps/details?id=" + androidPackageName);
         }
     }
 

@@ -22,7 +22,7 @@ public class RivalModeEnding : MonoBehaviour
 
     public void Show_TournamentEnding()
     {
-        Show("Ping Pong King!", "You won the tournament.", TechMgr.Remote.Config.FBPostLink_TournamentModeEnding);
+        Show("Tournament champion!", "You won the tournament.", TechMgr.Remote.Config.FBPostLink_TournamentModeEnding);
     }
 
     void Show(string title, string message, string link)

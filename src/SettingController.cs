@@ -53,18 +53,28 @@ public class SettingController : MonoBehaviour
     /// </summary>
     public void OnSettingBtnDown()
     {
-        BaseScene scene = Singleton<GameMgr>.Instance.CurScene;
+        GameMgr gameMgr = Singleton<GameMgr>.Instance;
+        BaseScene scene = gameMgr.CurScene;
         if (scene == null)
         {
             return;
         }
         isPause = !isPause;
-        switch (scene)
+        if (scene == gameMgr.RivalModeScene)
         {
-            case RivalModeScene rival: Pause(rival.BTCore, rival.Pause); break;
-            case EyesightModeScene eyesight: Pause(eyesight.BTCore, eyesight.Pause); break;
-            case ConcentrateModeScene concentrate: Pause(concentrate.BTCore, concentrate.Pause); break;
-            case InvertModeScene invert: Pause(invert.BTCore, invert.Pause); break;
+            Pause(gameMgr.RivalModeScene.BTCore, gameMgr.RivalModeScene.Pause);
+        }
+        else if (scene == gameMgr.EyesightModeScene)
+        {
+            Pause(gameMgr.EyesightModeScene.BTCore, gameMgr.EyesightModeScene.Pause);
+        }
+        else if (scene == gameMgr.ConcentrateModeScene)
+        {
+            Pause(gameMgr.ConcentrateModeScene.BTCore, gameMgr.ConcentrateModeScene.Pause);
+        }
+        else if (scene == gameMgr.InvertModeScene)
+        {
+            Pause(gameMgr.InvertModeScene.BTCore, gameMgr.InvertModeScene.Pause);
         }
     }
 

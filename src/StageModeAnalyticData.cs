@@ -2,6 +2,5 @@
 /// One stage's analytics record, kept in GameDb.StageModeAnalyticsDataList and uploaded as is.
 /// </summary>
 [System.Serializable]
-public class StageModeAnalyticData
-{
+public class StageModeAnalyticData {
 }

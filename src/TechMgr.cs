@@ -21,8 +21,9 @@ public static class TechMgr
 
     /// <summary>
     /// Loads the save (a new one with its defaults is written at once), sets up the modules on a
-    /// "TechMgr" object under parent, then adds the plug-ins, each on its own child object, and
-    /// runs each one's Init and _RegisterBackdoor in turn.
+    /// "TechMgr" object under parent (the remote config is fetched on the first frame), then adds
+    /// the plug-ins, each on its own child object, and runs each one's Init and _RegisterBackdoor
+    /// in turn.
     /// </summary>
     public static void Boot(Transform parent)
     {
@@ -31,7 +32,7 @@ public static class TechMgr
 
         Datastore = new OGDatastore();
         Datastore.SaveGameDbToDiskIfOk();
-        Remote = new OGRemoteConfig();
+        Remote = techObj.AddComponent<OGRemoteConfig>();
         Backdoor = new OGBackdoor(techObj.transform);
         Stats = new OGStats();
         Analytics = techObj.AddComponent<OGAnalytics>();

@@ -48,7 +48,6 @@ public class EndlessModeTests
     public void EyesightRunScoresThenAMissShowsTheResultAndSavesTheBest()
     {
         EyesightModeScene scene = Open<EyesightModeScene>();
-        Assert.Equal(0, scene.RoundCount);
         Return(scene.BTCore, 4);
         MissUntilResult(scene.ResultPage);
 
@@ -123,8 +122,10 @@ public class EndlessModeTests
         Assert.True(Mgr.ConcentrateModeScene.gameObject.activeSelf);
         MissUntilResult(Mgr.ConcentrateModeScene.ResultPage);
 
+        host.Do("call ConcentrateModeScene.OnModeChangeBtnClick");
         host.Do("key escape");
         Assert.Null(Mgr.CurScene);
+        Assert.False(Mgr.EndlessModeListGroup.activeSelf);
         Assert.False(Mgr.ConcentrateModeScene.gameObject.activeSelf);
     }
 

@@ -124,8 +124,11 @@ public class PluginTests
         Assert.Equal(1, Count(@"\[Billing\] purchase tablefull_remove_ads: payment declined"));
         Assert.Equal(2, Count("Some buying are run"));
 
+        int failures = failed.Count;
         billing.PurchaseProduct("coin_50");
-        Assert.Equal("BuyProductID: FAIL. product: 'coin_50' not found or not available", failed.Last());
+        Assert.Contains("BuyProductID: FAIL. Not purchasing product", TestGame.Output);
+        Assert.DoesNotContain("Purchasing product asychronously: 'coin_50'", TestGame.Output);
+        Assert.Equal(failures, failed.Count);
 
         bool restored = false;
         billing.OnRestoreCompletedDelegate += ok => restored = true;
@@ -188,7 +191,7 @@ public class PluginTests
         Assert.Equal(4f, view.adImage.sprite.rect.width);
         Do("tap tickButton");
         Assert.False(view.tickButton.gameObject.activeSelf);
-        Assert.Contains("OpenURL https://play.google.com/store/apps/details", TestGame.Output);
+        Assert.Contains("OpenURL https://play.google.com/store/apps/details?id=com.example.game1\n", TestGame.Output);
         Do("tap Show CrossSell Ad", "tap crossButton");
         Assert.False(view.crossButton.gameObject.activeSelf);
         Assert.Equal(new[] { "shown game1", "tick game1", "shown game1", "cross game1" }, events);
@@ -223,7 +226,7 @@ public class PluginTests
             Boot();
             One<OGCrossSell>().ShowFullAd();
             Do("tap tickButton", "pause");
-            Func<int> crossSellRequests = () => server.Requests.Count(r => !r.Contains("geoip"));
+            Func<int> crossSellRequests = () => server.Requests.Count(r => r.Contains("key=cross_sell") || r.StartsWith("GET /img/"));
             int requests = crossSellRequests();
             host = TestGame.Boot();
             Do("wait 0.1");
@@ -243,24 +246,57 @@ public class PluginTests
         Assert.Equal(new[] { "game1", "game2" }, shown);
     }
 
+    /// <summary>
+    /// The OG server's answer to the game's remote config request, with these elements set.
+    /// </summary>
+    static void ServeRemoteConfig(Loopback server, string elements)
+    {
+        server.Files["/api/v4/config key=" + OGKey.OGRemoteSku + "&environment=live"] = Encoding.UTF8.GetBytes("<RemoteConfig>" + elements + "</RemoteConfig>");
+    }
+
     [Fact]
-    public void CrossSellRefreshesOnANewRemoteConfigVersionOnResumeAndFromItsDebugButtons()
+    public void RemoteConfigFetchedAtBootIsUsedAndOnlyANewVersionRefreshesTheCrossSell()
     {
         using (Loopback server = CrossSellServer())
         {
-            Func<int> configs = () => server.Requests.Count(r => r.StartsWith("POST /api/v4/config"));
-            Action ageConfig = () => File.SetLastWriteTime(CrossSellFile("OGCrossSellConfig.xml"), DateTime.Now.AddHours(-5));
+            // Until a remote config is served, the server answers with the cross-sell's config.
             Boot();
-            ageConfig();
-            TechMgr.Remote.SetConfig(new RemoteConfig());
+            Assert.Contains("POST /api/v4/config api_key=YOUR_OG_SERVER_API_KEY key=tablefull&environment=live", server.Requests);
+            Assert.Contains("Warning: [OGRemoteConfig] Unreadable config, the local config stays", TestGame.Output);
+            Assert.Equal(("local", 1), (TechMgr.Remote.Config.ConfigSource, TechMgr.Remote.Config.AdBannerShowFromStageNum));
+            Do("pause");
+
+            // With its config and images saved, the cross-sell's own boot pass is over when the
+            // answer comes; a new version runs another pass, which checks the installed apps.
+            Func<int> installChecks = () => Count("DetectGame\\(\"com.example.game1\"\\)");
+            int checks = installChecks();
+            ServeRemoteConfig(server, "<ConfigVersion>7</ConfigVersion><AdBannerShowFromStageNum>9</AdBannerShowFromStageNum>");
+            host = TestGame.Boot();
             Do("wait 0.1");
-            Assert.Equal(1, configs());
-            TechMgr.Remote.SetConfig(new RemoteConfig { ConfigVersion = TechMgr.Remote.Config.ConfigVersion + 1 });
-            Do("wait 0.1", "pause", "resume", "wait 0.1");
-            Assert.Equal(2, configs());
-            ageConfig();
+            Assert.Equal(("remote", 9), (TechMgr.Remote.Config.ConfigSource, TechMgr.Remote.Config.AdBannerShowFromStageNum));
+            Assert.True(installChecks() > checks);
+            checks = installChecks();
+
+            ServeRemoteConfig(server, "<ConfigVersion>0</ConfigVersion>");
+            host = TestGame.Boot();
+            Do("wait 0.1");
+            Assert.Equal("remote", TechMgr.Remote.Config.ConfigSource);
+            Assert.Equal(checks, installChecks());
+        }
+    }
+
+    [Fact]
+    public void CrossSellRefreshesOnResumeOnceItsConfigIsOldAndFromItsDebugButtons()
+    {
+        using (Loopback server = CrossSellServer())
+        {
+            Func<int> configs = () => server.Requests.Count(r => r.StartsWith("POST /api/v4/config") && r.Contains("key=cross_sell"));
+            Boot();
             Do("pause", "resume", "wait 0.1");
-            Assert.Equal(3, configs());
+            Assert.Equal(1, configs());
+            File.SetLastWriteTime(CrossSellFile("OGCrossSellConfig.xml"), DateTime.Now.AddHours(-5));
+            Do("pause", "resume", "wait 0.1");
+            Assert.Equal(2, configs());
 
             OpenPanel("OGCrossSell");
             Do("tap Download Staging Config", "wait 0.1");
@@ -301,9 +337,9 @@ public class PluginTests
         using (Loopback server = new Loopback())
         {
             server.Files["/"] = new byte[0];
+            ServeRemoteConfig(server, "<OGAnalyticsUploadIntervalInSeconds>10</OGAnalyticsUploadIntervalInSeconds><OGAnalyticsSamplingProbability>50</OGAnalyticsSamplingProbability>");
             Boot();
-            RemoteConfig config = new RemoteConfig { OGAnalyticsUploadIntervalInSeconds = 10, OGAnalyticsEnableSampling = true, OGAnalyticsSamplingProbability = 50 };
-            TechMgr.Remote.SetConfig(config);
+            RemoteConfig config = TechMgr.Remote.Config;
             Func<int> post = () =>
             {
                 Do("call OGAnalytics.PostDataToServerIfOk", "wait 0.1");
@@ -447,7 +483,7 @@ public class PluginTests
 
     /// <summary>
     /// A loopback HTTP server standing for the game's servers (WWW_HOST_MAP points their hosts at it): it answers
-    /// the paths in Files and records each request as "METHOD path api_key=KEY body-or-Authorization".
+    /// the paths in Files (a path and body first, for a form's POST) and records each request as "METHOD path api_key=KEY body-or-Authorization".
     /// </summary>
     sealed class Loopback : IDisposable
     {
@@ -480,7 +516,7 @@ public class PluginTests
                 string body = new StreamReader(request.InputStream).ReadToEnd();
                 lock (requests) requests.Add(request.HttpMethod + " " + request.Url.AbsolutePath + " api_key=" + request.Headers["api_key"] + " " + (request.Headers["Authorization"] ?? body));
                 byte[] data;
-                lock (Files) if (!Files.TryGetValue(request.Url.AbsolutePath, out data)) data = null;
+                lock (Files) if (!Files.TryGetValue(request.Url.AbsolutePath + " " + body, out data) && !Files.TryGetValue(request.Url.AbsolutePath, out data)) data = null;
                 if (data == null) context.Response.StatusCode = 404;
                 else context.Response.OutputStream.Write(data, 0, data.Length);
                 context.Response.Close();

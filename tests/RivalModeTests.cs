@@ -76,6 +76,21 @@ public class RivalModeTests
     }
 
     [Fact]
+    public void AWrongSwingInTheTutorialsFirstPartCountsARetryAndReplaysThePart()
+    {
+        host = TestGame.Start();
+        Assert.True(host.WaitUntil(() => Scene.GetComponentsInChildren<RivalModeTutorial>().Length == 1));
+        RivalModeTutorial tutorial = Scene.GetComponentInChildren<RivalModeTutorial>();
+        host.Swing("RivalModeScene", Core, true);
+        Assert.True(host.WaitUntil(() => tutorial.HintText.text == "Wrong side!\nTry again"));
+        Assert.Equal(1, TestGame.Save.Tutorial_RetryCount);
+        Assert.True(host.WaitUntil(() => tutorial.HintText.text == "Watch the ball"));
+        Return();
+        Return();
+        Assert.True(host.WaitUntil(() => TestGame.Save.Tutorial_IsFirstPartPass));
+    }
+
+    [Fact]
     public void ASwingInTheWindowReturnsTheBallAndNoSwingLosesThePointUntilATapReplaysIt()
     {
         host = TestGame.StartAt(1);

@@ -39,7 +39,7 @@ public class RivalPromptTests
 
         host.Do("call ShareGIF.OnActionBtnClick");
         host.Do("wait 6");
-        Assert.Contains("ShareGIFLink(\"I'm Ping Pong King\", \"https://\")", TestGame.Output);
+        Assert.Contains("ShareGIFLink(\"" + OGKey.AppStoreTitle + "\", \"https://\")", TestGame.Output);
         Assert.Equal(1, TestGame.OnDisk<GameDb>().NumOfShareShare);
         Assert.True(TestGame.Save.RivalMode_GifShare[1]);
         Assert.False(Scene.ShareGIF.gameObject.activeSelf);
@@ -81,7 +81,7 @@ public class RivalPromptTests
 
         host.Do("call OGNativeHelper.OnAlertDismissed 1,1");
         host.Do("wait 1");
-        Assert.Contains("OpenURL https://play.google.com/store/apps/details?id=", TestGame.Output);
+        Assert.Contains("OpenURL https://play.google.com/store/apps/details?id=" + OGKey.AndroidPackageName + "\n", TestGame.Output);
         Assert.Contains("ShowAlert(\"Greatly Appreciated!\"", TestGame.Output);
         Assert.Equal(1, TestGame.OnDisk<GameDb>().NumOfRateUsRate);
         host.Do("wait 5");
@@ -142,7 +142,7 @@ public class RivalPromptTests
         Assert.Equal(GameMgr.GameMode.OGTournamentMode, Mgr.curGameMode);
         EndMatch(host, "Win");
         host.Do("wait 9");
-        Assert.Equal("Ping Pong King!", Scene.Ending.TitleText.text);
+        Assert.Equal("Tournament champion!", Scene.Ending.TitleText.text);
         Assert.True(TestGame.OnDisk<GameDb>().isTournamentModeComplete);
     }
 
@@ -278,6 +278,7 @@ public class RivalPromptTests
         EndMatch(host, "Lose");
         host.Do("wait 3");
         Assert.True(Scene.Revive.gameObject.activeSelf);
+        host.Do("key escape");
         host.Do("key escape");
         host.Do("wait 3");
         Assert.Equal(1, TestGame.Save.NumOfReviveClose);

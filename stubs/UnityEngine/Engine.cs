@@ -13,6 +13,7 @@ namespace UnityEngine
         internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
         internal static int frame;
         internal static bool inFrame, inEndOfFrame;
+        static bool inBackground;
         static readonly Dictionary<(Type, string, int), MethodInfo> methods = new Dictionary<(Type, string, int), MethodInfo>();
 
         /// <summary>Raised once a frame after Update and the coroutines (LeanTween and the service stand-ins hook in).</summary>
@@ -24,10 +25,10 @@ namespace UnityEngine
             get { return objects.Where(o => !o.asset && ReferenceEquals(o.transform.m_parent, null)).ToList(); }
         }
 
-        /// <summary>Runs the given number of frames of 1/60 s on the simulated clock.</summary>
+        /// <summary>Runs the given number of frames of 1/60 s on the simulated clock; none while the app is paused.</summary>
         public static void Step(int frames)
         {
-            for (int i = 0; i < frames; i++) Frame();
+            for (int i = 0; i < frames && !inBackground; i++) Frame();
         }
 
         static void Frame()
@@ -71,12 +72,13 @@ namespace UnityEngine
             TouchScreenKeyboard.Clear();
             AndroidJavaObject.ClearAnswers();
             frame = 0;
-            inFrame = inEndOfFrame = false;
+            inFrame = inEndOfFrame = inBackground = false;
         }
 
-        /// <summary>Sends OnApplicationPause(paused) to every active MonoBehaviour.</summary>
+        /// <summary>Sends OnApplicationPause(paused) to every active MonoBehaviour; no frames run until the app resumes.</summary>
         public static void Pause(bool paused)
         {
+            inBackground = paused;
             foreach (MonoBehaviour mb in behaviours.ToArray())
                 if (mb.on) Send(mb, "OnApplicationPause", paused);
         }
