@@ -896,6 +896,8 @@ public class ConcentrateModeScene : BaseScene
 
 	public IEnumerator PausePageHide()
 	{
+		// Ends the resume button's pulse; the next PausePageShow starts it again.
+		LeanTween.cancel(Pause_ResumeBtnImage.gameObject);
 		Singleton<GameMgr>.Instance.Settings.SettingBtnTouchPanel.enabled = false;
 		Pause_HomeTouchPanel.raycastTarget = false;
 		Pause_ResumeBtnImage.raycastTarget = false;

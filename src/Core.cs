@@ -327,13 +327,14 @@ public class Core : MonoBehaviour {
                     SequenceState = SequenceStates.Lose;
                     ManAA3SwingSequenceTmp = BlackA3SwingSequence;
                     ManASwingSequenceTmp = BlackSwingSequence;
-                    ManBSwingSequenceTmp = BlackB3SwingSequence;
+                    ManBB3SwingSequenceTmp = BlackB3SwingSequence;
                     ManBSwingSequenceTmp = BlackSwingSequence;
 
                     ChangeSequence("Lose-B1-A1 Image");
                     if (Lose_Delegate != null)
                         Lose_Delegate();
                     curSpriteIndex = 0;
+                    break;
                 }
             }
             // This is checked on every frame, so a hit landed anywhere in the window leaves the
@@ -401,7 +402,7 @@ public class Core : MonoBehaviour {
                     SequenceState = SequenceStates.Lose;
                     ManAA3SwingSequenceTmp = BlackA3SwingSequence;
                     ManASwingSequenceTmp = BlackSwingSequence;
-                    ManBSwingSequenceTmp = BlackB3SwingSequence;
+                    ManBB3SwingSequenceTmp = BlackB3SwingSequence;
                     ManBSwingSequenceTmp = BlackSwingSequence;
 
                     ChangeSequence("Lose-" + ManBCurPos + "-" + ManAHitPos + " Image");
@@ -685,7 +686,7 @@ public class Core : MonoBehaviour {
                 // these apply, MissHitInfo keeps its value.
                 if (ManACurPos != ManAHitPos) {
                     MissHitInfo = MissHitState.WrongSide;
-                } else if (SequenceState > SequenceStates.Lose) {
+                } else if (SequenceState == SequenceStates.Lose) {
                     MissHitInfo = MissHitState.TooLate;
                 } else if (curSpriteIndex < hitBackStartFrame)  {
                     MissHitInfo = MissHitState.TooEarly;

@@ -611,9 +611,9 @@ public class EyesightModeScene : BaseScene
         isLose = true;
 
         // The slot index is OutterStageOrder × 5 + PlayerScore; for example, stage 2 at score 3
-        // uses slot 13. PlayerScore has no upper limit, so the array must be longer than the
-        // largest index reached, or this throws IndexOutOfRangeException.
-        TechMgr.Datastore.GameDb.StageRetryCount[(TechMgr.Datastore.GameDb.OutterStageOrder) * 5 + PlayerScore]++;
+        // uses slot 13. Scores above 4 count in the stage's last slot, 4, so no other stage's
+        // slot is touched.
+        TechMgr.Datastore.GameDb.StageRetryCount[(TechMgr.Datastore.GameDb.OutterStageOrder) * 5 + Mathf.Min(PlayerScore, 4)]++;
 
         yield return new WaitForSeconds(0.5f);
         if (isGamePause)
@@ -969,6 +969,8 @@ public class EyesightModeScene : BaseScene
 
     public IEnumerator PausePageHide()
     {
+        // Ends the resume button's pulse; the next PausePageShow starts it again.
+        LeanTween.cancel(Pause_ResumeBtnImage.gameObject);
         Singleton<GameMgr>.Instance.Settings.SettingBtnTouchPanel.enabled = false;
 
         Pause_HomeTouchPanel.raycastTarget = false;
@@ -1003,6 +1005,10 @@ public class EyesightModeScene : BaseScene
     {
         if (isLose)
         {
+            // A new run starts from the lost game's reset, as a retry does: score 1, normal
+            // colours, result page closed.
+            isLose = false;
+            Reset_Retry();
             // The name form of StopCoroutine only stops coroutines started by name, which is how
             // Lose starts LoseAnim.
             StopCoroutine("LoseAnim");
@@ -1016,6 +1022,7 @@ public class EyesightModeScene : BaseScene
 
             BTCore.ManAImage.enabled = true;
             BTCore.ManBImage.enabled = true;
+            BTCore.ManBFirstLookImage.enabled = false;
             BTCore.ManAWinLoseImage.enabled = false;
             BTCore.ManBWinLoseImage.enabled = false;
             BTCore.ManASwingSequenceTmp = BTCore.NormalSwingSequence;
@@ -1048,6 +1055,7 @@ public class EyesightModeScene : BaseScene
             });
 
             TouchPanel.raycastTarget = false;
+            TouchBlockEnable(false);
         }
     }
 

@@ -567,8 +567,8 @@ public class InvertModeScene : BaseScene
         isLose = true;
         
         // Retry counts are indexed by OutterStageOrder × 5 + PlayerScore; stage order 2 with a
-        // score of 3 increments slot 13.
-        TechMgr.Datastore.GameDb.StageRetryCount[TechMgr.Datastore.GameDb.OutterStageOrder * 5 + PlayerScore]++;
+        // score of 3 increments slot 13. Scores above 4 count in the stage's last slot.
+        TechMgr.Datastore.GameDb.StageRetryCount[TechMgr.Datastore.GameDb.OutterStageOrder * 5 + Mathf.Min(PlayerScore, 4)]++;
         Singleton<GameMgr>.Instance.Settings.SettingBtnHide(0.2f);
 
         yield return new WaitForSeconds(0.5f);
@@ -979,6 +979,8 @@ public class InvertModeScene : BaseScene
     }
     public IEnumerator PausePageHide()
     {
+        // Ends the resume button's pulse; the next PausePageShow starts it again.
+        LeanTween.cancel(Pause_ResumeBtnImage.gameObject);
         //UI
         Singleton<GameMgr>.Instance.Settings.SettingBtnTouchPanel.enabled = false;
         Pause_HomeTouchPanel.raycastTarget = false;
@@ -1078,10 +1080,12 @@ public class InvertModeScene : BaseScene
     /*InGameEvent method*/
     public void OnTouchPanelClick()
     {
-        // Tap-to-restart after a loss: the board is reset in place and a new level sequence is
-        // made. Unlike OnRetryBtnCLick, isLose is left set and Reset_Retry is not called.
+        // Tap-to-restart after a loss: as a retry does, isLose is cleared and Reset_Retry zeroes
+        // the score and pads; the board is then reset in place and a new level sequence is made.
         if (isLose)
         {
+            isLose = false;
+            Reset_Retry();
             // StopCoroutine with a string only stops coroutines started with the same string
             // overload, which is why Lose starts LoseAnim by name.
             StopCoroutine("LoseAnim");
@@ -1091,6 +1095,7 @@ public class InvertModeScene : BaseScene
             BTCore.SequenceState = Core.SequenceStates.From;
             BTCore.ManAImage.enabled = true;
             BTCore.ManBImage.enabled = true;
+            BTCore.ManBFirstLookImage.enabled = false;
             BTCore.ManAWinLoseImage.enabled = false;
             BTCore.ManBWinLoseImage.enabled = false;
             BTCore.ManASwingSequenceTmp = BTCore.NormalSwingSequence;
@@ -1117,6 +1122,7 @@ public class InvertModeScene : BaseScene
                 ShowHitBtn(1f);
             });
             TouchPanel.raycastTarget = false;
+            TouchBlockEnable(false);
         }
     }
     public void OnRetryBtnCLick()

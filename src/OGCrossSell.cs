@@ -67,6 +67,10 @@ public class OGCrossSell : BasePlugin, IOGCrossSell
         this.downloadConfigOnlyAfterXHours = OGKey.IsDevMode ? 0 : TechMgr.Remote.Config.OGCrossSellDownloadConfigOnlyAfterXHours;
         this.initCompleted = false;
 
+        // A repeated Init replaces the ad view made by the last one.
+        if (this.prefab != null) {
+            GameObject.Destroy(this.prefab);
+        }
         this.prefab = GameObject.Instantiate(Resources.Load<GameObject>("OGCrossSellAdPrefab"));
         this.prefab.transform.SetParent(this.transform, false);
         this.prefab.SetActive(true);
@@ -593,7 +597,10 @@ public class OGCrossSell : BasePlugin, IOGCrossSell
                                 // LoadImage resizes the texture to the decoded image, so the 2x2
                                 // size here is only a placeholder.
                                 Texture2D tempText = new Texture2D(2, 2, TextureFormat.RGB24, false);
-                                tempText.LoadImage(imageData);
+                                // LoadImage reports a file it cannot decode by returning false.
+                                if (!tempText.LoadImage(imageData)) {
+                                    throw new Exception("not a PNG or JPG image");
+                                }
                                 // The pivot sits at the centre of the sprite, and the rect covers
                                 // the full decoded image.
                                 this.cachedSprite = Sprite.Create(tempText, new Rect(0, 0, tempText.width, tempText.height), new Vector2(0.5f, 0.5f));

@@ -47,14 +47,15 @@ public class OGGoogleAnalytics : BasePlugin, IOGGoogleAnalytics
                 if (OGKey.EnableOGGeoip)
                 {
                     // The country property is set only once geo detection calls back, so it can
-                    // arrive after the first-open event.
+                    // arrive after the first-open event; a failed detection leaves it as it is.
                     TechMgr.Geoip.DetectCountry((isDetectSuccess, iso_code, geoname_id, names) => {
 
                         TechMgr.Backdoor.SetStatus("Detect Done");
 
-                        Firebase.Analytics.FirebaseAnalytics.SetUserProperty(
-                             "country",
-                              iso_code);
+                        if (isDetectSuccess)
+                            Firebase.Analytics.FirebaseAnalytics.SetUserProperty(
+                                 "country",
+                                  iso_code);
                     });
                 }
 

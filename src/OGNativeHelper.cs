@@ -136,7 +136,7 @@ public class OGNativeHelper : BasePlugin, IOGNativeHelper
         if (Application.isEditor)
         {
             Debug.Log("IMO-1");
-            Application.OpenURL("https://play.google.com/store/apps/details?id=com.example.firstgame");
+            Application.OpenURL("https://play.google.com/store/apps/details?id=" + androidPackageName);
         }
         else
         {

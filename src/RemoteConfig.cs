@@ -19,10 +19,10 @@ public class RemoteConfig {
 	public bool InReviewNewAppIOS;
 
 	/// <summary>
-	/// Android only: true when the brace list contains the current Android version; a substring
-	/// test, so "2.4" also matches inside "12.4".
+	/// Android only: true when the brace list, such as "{2.3,2.4}", holds the current Android
+	/// version as one of its entries, so "2.4" does not match "12.4".
 	/// </summary>
-	public bool InReview { get { return InReviewAppVersionsAndroid.Contains(OGKey.AndroidAppVersion.ToString()); } }
+	public bool InReview { get { return InReviewAppVersionsAndroid.Trim('{', '}').Split(',').Any(version => version.Trim() == OGKey.AndroidAppVersion); } }
 	//Data Related
 	public int FBPostCount;
 

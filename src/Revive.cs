@@ -60,7 +60,8 @@ public class Revive : MonoBehaviour
 
     public IEnumerator ReviveCountDown()
     {
-        // Input is turned off by OnNoThanksClick, so it has to be turned back on for each showing.
+        // Input is turned off by OnNoThanksClick and by the time-out, so it has to be turned back
+        // on for each showing.
         WatchVideoImage.raycastTarget = true;
         NoThanksText.raycastTarget = true;
 
@@ -102,6 +103,10 @@ public class Revive : MonoBehaviour
             // Tested after the landing wait, when the decrement has already run.
             if (counter == 0)
             {
+                // Input is turned off as No Thanks does, so a tap during the fade cannot close
+                // the offer a second time.
+                WatchVideoImage.raycastTarget = false;
+                NoThanksText.raycastTarget = false;
                 LeanTween.textAlpha(OneMoreBallText.rectTransform, 0, 0.4f);
                 LeanTween.textAlpha(CountDownText.rectTransform, 0, 0.4f);
                 LeanTween.textAlpha(NoThanksText.rectTransform, 0, 0.4f);
@@ -167,6 +172,9 @@ public class Revive : MonoBehaviour
 
     public void OnWatchVideoUp()
     {
+        // Lifts the button back and shows its shadow again, ending the press.
+        LeanTween.moveLocalY(WatchVideoImage.gameObject, -496, 0.05f);
+        WatchVideoShadowImage.enabled = true;
         // In testing mode the reward is granted at once without showing an ad.
         if (Singleton<GameMgr>.Instance.IsTestingRevive)
         {

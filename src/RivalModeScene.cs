@@ -36,7 +36,7 @@ public class RivalModeScene : BaseScene
     /// Returns made by the player in the current point. It is compared with Level_Goal() and reset
     /// to 0 whenever a point restarts.
     /// </summary>
-    public int RoundCount = 1;
+    public int RoundCount = 0;
     /// <summary>
     /// Seconds between ball animation frames; larger is slower. SetUserSpeedByBiasPercentage
     /// recalculates these on every rival return.
@@ -1711,8 +1711,8 @@ public class RivalModeScene : BaseScene
             }
 
             // A won point inside a match loads index stage * 5 + PlayerScore; stage 1 at 2 points
-            // loads 7.
-            RivalModeModel.LoadLevelProb(TechMgr.Datastore.GameDb.OutterStageOrder * 5 + (PlayerScore));
+            // loads 7. Tournament levels start at 50, so tournament stage 2 at 2 points loads 62.
+            RivalModeModel.LoadLevelProb((Singleton<GameMgr>.Instance.curGameMode == GameMgr.GameMode.OGTournamentMode ? 50 + TechMgr.Datastore.GameDb.OGTournamentStageOrder * 5 : TechMgr.Datastore.GameDb.OutterStageOrder * 5) + (PlayerScore));
             // Classifies the player right after the first point won on stage 0.
             if(TechMgr.Datastore.GameDb.OutterStageOrder == 0 && PlayerScore == 1)
             {
@@ -2918,8 +2918,9 @@ public class RivalModeScene : BaseScene
 
         isThisMatchAlreadyRevive = false;
 
-        // PlayerScore is 0 here, so this loads stage * 5 + 1; stage 3 loads 16.
-        RivalModeModel.LoadLevelProb(TechMgr.Datastore.GameDb.OutterStageOrder * 5 + (PlayerScore) + 1);
+        // PlayerScore is 0 here, so this loads stage * 5 + 1; stage 3 loads 16, tournament stage 3
+        // loads 66.
+        RivalModeModel.LoadLevelProb((Singleton<GameMgr>.Instance.curGameMode == GameMgr.GameMode.OGTournamentMode ? 50 + TechMgr.Datastore.GameDb.OGTournamentStageOrder * 5 : TechMgr.Datastore.GameDb.OutterStageOrder * 5) + (PlayerScore) + 1);
     }
 
     /// <summary>
@@ -3003,7 +3004,7 @@ public class RivalModeScene : BaseScene
         // The model is initialised before the first level data is loaded, with the same stage * 5
         // + 1 index as a retry.
         RivalModeModel.Init();
-        RivalModeModel.LoadLevelProb(TechMgr.Datastore.GameDb.OutterStageOrder * 5 + (PlayerScore) + 1);
+        RivalModeModel.LoadLevelProb((Singleton<GameMgr>.Instance.curGameMode == GameMgr.GameMode.OGTournamentMode ? 50 + TechMgr.Datastore.GameDb.OGTournamentStageOrder * 5 : TechMgr.Datastore.GameDb.OutterStageOrder * 5) + (PlayerScore) + 1);
 
         isThisMatchAlreadyRevive = false;
 

@@ -78,21 +78,65 @@ public class EndlessModeTests
     public void InvertRunFlipsTheScorePadsAndTurnsThemBlackOnAMiss()
     {
         InvertModeScene scene = Open<InvertModeScene>();
-        Return(scene.BTCore, 3);
-        Assert.Equal("3", scene.ScorePad_one.DigitText.text);
+        Return(scene.BTCore, 5);
+        Assert.Equal("5", scene.ScorePad_one.DigitText.text);
         Assert.Equal("0", scene.ScorePad_ten.DigitText.text);
         Assert.NotEqual(Color.white, scene.ScorePad_one.PadImage.color);
         MissUntilResult(scene.ResultPage);
 
         Assert.Equal(Color.white, scene.ScorePad_one.PadImage.color);
         Assert.Equal(Color.white, scene.ScorePad_ten.PadImage.color);
-        AssertPage(scene.ResultPage, "3", "3", scene.GetScoreClass(3));
+        AssertPage(scene.ResultPage, "5", "5", scene.GetScoreClass(5));
         EndlessModeData saved = TestGame.OnDisk<GameDb>().InvertData;
-        Assert.Equal((true, 3f, "D", 1), (saved.HasPlay, saved.BestScore, saved.ScoreClass, saved.RetryCount));
+        Assert.Equal((true, 5f, "C", 1), (saved.HasPlay, saved.BestScore, saved.ScoreClass, saved.RetryCount));
+        // A loss above score 4 counts in stage 0's last retry slot, not in stage 1's.
+        Assert.Equal(4, Array.IndexOf(TestGame.OnDisk<GameDb>().StageRetryCount, 1));
 
         host.Do("call InvertModeScene.OnRetryBtnCLick");
         Assert.Equal(new[] { "0", "0" }, new[] { scene.ScorePad_one.DigitText.text, scene.ScorePad_ten.DigitText.text });
         Assert.NotEqual(Color.white, scene.ScorePad_one.PadImage.color);
+    }
+
+    [Fact]
+    public void ATapOnTheCourtAfterAMissStartsANewRunFromTheFirstScore()
+    {
+        EyesightModeScene eyesight = Open<EyesightModeScene>();
+        Return(eyesight.BTCore, 2);
+        Assert.True(host.WaitUntil(() => eyesight.BTCore.ManAWinLoseImage.enabled));
+        host.Do("call EyesightModeScene.OnTouchPanelClick");
+        Assert.Equal((1, "1", OGGameUtil.HexToColor("FFCB39")), (eyesight.PlayerScore, eyesight.ScoreText.text, eyesight.BgImage.color));
+        Assert.False(eyesight.TouchBlockPanel.gameObject.activeSelf);
+        Return(eyesight.BTCore, 2);
+        MissUntilResult(eyesight.ResultPage);
+        Assert.Equal("2", eyesight.ResultPage.ScoreText.text);
+
+        InvertModeScene invert = Open<InvertModeScene>();
+        Return(invert.BTCore, 2);
+        Assert.True(host.WaitUntil(() => invert.TouchBlockPanel.gameObject.activeSelf));
+        host.Do("call InvertModeScene.OnTouchPanelClick");
+        Assert.Equal(new[] { "0", "0" }, new[] { invert.ScorePad_one.DigitText.text, invert.ScorePad_ten.DigitText.text });
+        Assert.False(invert.TouchBlockPanel.gameObject.activeSelf);
+        Return(invert.BTCore, 1);
+        MissUntilResult(invert.ResultPage);
+        Assert.Equal("1", invert.ResultPage.ScoreText.text);
+    }
+
+    [Fact]
+    public void ASwingFromA3AfterTheBallHasPassedIsTooLate()
+    {
+        // From stage 2 on, a rival at B2 sends one ball in three to A3.
+        InvertModeScene scene = Open<InvertModeScene>(db => db.OutterStageOrder = 2);
+        Core core = scene.BTCore;
+        for (int balls = 0; balls == 0 || core.ManAHitPos != "A3"; balls++)
+        {
+            Assert.True(balls < 30);
+            host.ReturnBall("InvertModeScene", core);
+            Assert.True(host.WaitUntil(() => core.IsAbleToHitBack));
+        }
+        Assert.True(host.WaitUntil(() => core.SequenceState == Core.SequenceStates.Lose));
+        host.Do("call InvertModeScene.GoRight");
+        host.Do("wait 0.1");
+        Assert.Equal(Core.MissHitState.TooLate, core.MissHitInfo);
     }
 
     [Fact]

@@ -366,7 +366,7 @@ public class PluginTests
     {
         Boot();
         Assert.Contains("Warning: [OGGeoip] DetectCountry failed: host not reachable", TestGame.Output);
-        Assert.Contains("[Firebase] SetUserProperty country=" + Environment.NewLine, TestGame.Output);
+        Assert.DoesNotContain("[Firebase] SetUserProperty country", TestGame.Output);
         float start = TechMgr.Stats.AccumAppTimeInSeconds;
         Do("wait 2", "pause", "wait 5");
         OGStatsDb saved = TestGame.OnDisk<OGStatsDb>("OGStatsDb.json");

@@ -124,6 +124,21 @@ public class RivalModeTests
     }
 
     [Fact]
+    public void TournamentPointsPlayTheTournamentsLevels()
+    {
+        host = TestGame.StartAt(9, db => { db.IsRivalModeComplete = true; db.isTournamentModeEnter = true; db.OGTournamentStageOrder = 1; });
+        // LevelDatas rows 55-59 (tournament stage 1) run at 0.0186, rows 45-49 (rival stage 9) at 0.0194.
+        Assert.True(host.WaitUntil(() => Core.IsAbleToHitBack));
+        Assert.Equal(0.0186f, Scene.RivalModeModel.middleFrameInterval);
+        while (Scene.PlayerScore < 1)
+        {
+            Return();
+        }
+        Assert.True(host.WaitUntil(() => Scene.RoundCount == 0));
+        Assert.Equal(0.0186f, Scene.RivalModeModel.middleFrameInterval);
+    }
+
+    [Fact]
     public void ALostMatchRevivedByAVideoGivesThePointBack()
     {
         LoseAMatchToTheRevive();
