@@ -178,18 +178,13 @@ public class ConcentrateModeScene : BaseScene
 		}, 1f, 0.15f, 4.5f);
 		Singleton<GameMgr>.Instance.SetCurScene(GameMgr.SceneEnum.ConcentrateModeScene);
 		BTCore.Init();
-		Core bTCore = BTCore;
 		// Each handler added here is removed in OnViewDisable. Without a matching removal,
 		// re-entering the scene would call the handlers twice.
-		bTCore.Set_FromBall_Delegate = (Core.Set_FromBall_Event)System.Delegate.Combine(bTCore.Set_FromBall_Delegate, new Core.Set_FromBall_Event(SetFromBall));
-		Core bTCore2 = BTCore;
-		bTCore2.Set_ToBall_Delegate = (Core.Set_ToBall_Event)System.Delegate.Combine(bTCore2.Set_ToBall_Delegate, new Core.Set_ToBall_Event(SetToBall));
-		Core bTCore3 = BTCore;
-		bTCore3.Lose_Delegate = (Core.Lose_Event)System.Delegate.Combine(bTCore3.Lose_Delegate, new Core.Lose_Event(Lose));
-		Core bTCore4 = BTCore;
-		bTCore4.Touch_ManA_Table_Delegate = (Core.Touch_ManA_Table_Event)System.Delegate.Combine(bTCore4.Touch_ManA_Table_Delegate, new Core.Touch_ManA_Table_Event(Touch_ManA_Table));
-		Core bTCore5 = BTCore;
-		bTCore5.Touch_ManB_Table_Delegate = (Core.Touch_ManB_Table_Event)System.Delegate.Combine(bTCore5.Touch_ManB_Table_Delegate, new Core.Touch_ManB_Table_Event(Touch_ManB_Table));
+		BTCore.Set_FromBall_Delegate += SetFromBall;
+		BTCore.Set_ToBall_Delegate += SetToBall;
+		BTCore.Lose_Delegate += Lose;
+		BTCore.Touch_ManA_Table_Delegate += Touch_ManA_Table;
+		BTCore.Touch_ManB_Table_Delegate += Touch_ManB_Table;
 		Singleton<GameMgr>.Instance.canBack = false;
 		Singleton<GameMgr>.Instance.Settings.SettingBtnHide(0.1f);
 		LeanTween.delayedCall(0.1f, (System.Action)delegate
@@ -267,8 +262,7 @@ public class ConcentrateModeScene : BaseScene
 		}
 		// Random.Range with ints excludes the maximum, so there is a 1 in 4 chance of easing back
 		// two rounds, never below 0.
-		int num = Random.Range(0, 4);
-		if (num == 0)
+		if (Random.Range(0, 4) == 0)
 		{
 			RoundCount -= 2;
 			if (RoundCount < 0)
@@ -285,9 +279,9 @@ public class ConcentrateModeScene : BaseScene
 		// Shrinks the intervals as RoundCount goes from 0 to 15, so the ball speeds up. Middle at
 		// round 0 is 0.0191 * 0.85 ≈ 0.0162; at round 15 it is 0.0191 * 0.72 ≈ 0.0137. Enemy side
 		// at round 15 is 0.0279 * 0.48 ≈ 0.0134.
-		MiddleFrameInterval *= Mathf.Lerp(0.85f, 0.72f, (float)RoundCount / 15f);
-		PlayerSideFrameInterval *= Mathf.Lerp(0.85f, 0.62f, (float)RoundCount / 15f);
-		EnemySideFrameInterval *= Mathf.Lerp(1f, 0.48f, (float)RoundCount / 15f);
+		MiddleFrameInterval *= Mathf.Lerp(0.85f, 0.72f, RoundCount / 15f);
+		PlayerSideFrameInterval *= Mathf.Lerp(0.85f, 0.62f, RoundCount / 15f);
+		EnemySideFrameInterval *= Mathf.Lerp(1f, 0.48f, RoundCount / 15f);
 		// In this mode the rival always serves toward the player's left.
 		CurRoundData.IsFromLeft = true;
 		// The player's hit spot comes from the rival's current spot through the Galaxy standing
@@ -295,8 +289,7 @@ public class ConcentrateModeScene : BaseScene
 		BTCore.ManAHitPos = BTCore.ManStandingInfoList_Galaxy.Find((Core.ManStandingInfo x) => x.From == BTCore.ManBCurPos).ToLeft;
 		// Values run from 0 to 10, so about 1 ball in 11 is Slow. Every other ball is Fast with an
 		// impulse ease-out.
-		int num2 = Random.Range(0, 11);
-		if (num2 == 1)
+		if (Random.Range(0, 11) == 1)
 		{
 			CurRoundData.MovementType = MovementType.Slow;
 		}
@@ -334,8 +327,8 @@ public class ConcentrateModeScene : BaseScene
 				// A Fast ball starts at 0.4x the middle interval at round 0 and at 0.22x at round
 				// 15. The player-side interval is also cut to 0.7x to 0.62x, which
 				// Touch_ManA_Table later uses.
-				BTCore.SetFromBallFrameInterval(Mathf.Lerp(MiddleFrameInterval * 0.4f, MiddleFrameInterval * 0.22f, (float)RoundCount / 15f));
-				PlayerSideFrameInterval = Mathf.Lerp(PlayerSideFrameInterval * 0.7f, PlayerSideFrameInterval * 0.62f, (float)RoundCount / 15f);
+				BTCore.SetFromBallFrameInterval(Mathf.Lerp(MiddleFrameInterval * 0.4f, MiddleFrameInterval * 0.22f, RoundCount / 15f));
+				PlayerSideFrameInterval = Mathf.Lerp(PlayerSideFrameInterval * 0.7f, PlayerSideFrameInterval * 0.62f, RoundCount / 15f);
 			}
 		}
 	}
@@ -389,11 +382,11 @@ public class ConcentrateModeScene : BaseScene
 		// (0.7x to 0.5x), tightening as RoundCount approaches 15.
 		if (CurRoundData.MovementType == MovementType.Slow)
 		{
-			BTCore.SetFromBallFrameInterval(Mathf.Lerp(PlayerSideFrameInterval * 1.5f, PlayerSideFrameInterval * 1.1f, (float)RoundCount / 15f));
+			BTCore.SetFromBallFrameInterval(Mathf.Lerp(PlayerSideFrameInterval * 1.5f, PlayerSideFrameInterval * 1.1f, RoundCount / 15f));
 		}
 		else
 		{
-			BTCore.SetFromBallFrameInterval(Mathf.Lerp(PlayerSideFrameInterval * 0.7f, PlayerSideFrameInterval * 0.5f, (float)RoundCount / 15f));
+			BTCore.SetFromBallFrameInterval(Mathf.Lerp(PlayerSideFrameInterval * 0.7f, PlayerSideFrameInterval * 0.5f, RoundCount / 15f));
 		}
 	}
 
@@ -606,20 +599,20 @@ public class ConcentrateModeScene : BaseScene
 				// For stages 0 to 2 the step is stage * 5 + score over 15. Later bands subtract an
 				// offset and lerp over longer spans. Stages 7 to 9 use fixed multipliers.
 				MiddleFrameInterval *= BiasFormula(1f, 0.88f, TechMgr.Datastore.GameDb.OutterStageOrder * 5 + PlayerScore, 15f);
-				PlayerSideFrameInterval *= BiasFormula(1.6f, 1.2f, (float)(TechMgr.Datastore.GameDb.OutterStageOrder * 5) + (float)PlayerScore, 15f);
+				PlayerSideFrameInterval *= BiasFormula(1.6f, 1.2f, TechMgr.Datastore.GameDb.OutterStageOrder * 5 + PlayerScore, 15f);
 				EnemySideFrameInterval *= BiasFormula(1.6f, 1.2f, TechMgr.Datastore.GameDb.OutterStageOrder * 5 + PlayerScore, 15f);
 			}
 			else if (TechMgr.Datastore.GameDb.OutterStageOrder >= 3 && TechMgr.Datastore.GameDb.OutterStageOrder < 5)
 			{
 				MiddleFrameInterval *= BiasFormula(0.88f, 0.8f, TechMgr.Datastore.GameDb.OutterStageOrder * 5 + PlayerScore - 15, 30f);
-				PlayerSideFrameInterval *= BiasFormula(1.2f, 0.9f, (float)(TechMgr.Datastore.GameDb.OutterStageOrder * 5) + (float)PlayerScore - 15f, 30f);
-				EnemySideFrameInterval *= BiasFormula(1.2f, 0.9f, (float)(TechMgr.Datastore.GameDb.OutterStageOrder * 5) + (float)PlayerScore - 15f, 30f);
+				PlayerSideFrameInterval *= BiasFormula(1.2f, 0.9f, TechMgr.Datastore.GameDb.OutterStageOrder * 5 + PlayerScore - 15f, 30f);
+				EnemySideFrameInterval *= BiasFormula(1.2f, 0.9f, TechMgr.Datastore.GameDb.OutterStageOrder * 5 + PlayerScore - 15f, 30f);
 			}
 			else if (TechMgr.Datastore.GameDb.OutterStageOrder >= 5 && TechMgr.Datastore.GameDb.OutterStageOrder < 7)
 			{
-				MiddleFrameInterval *= BiasFormula(0.8f, 0.71f, (float)(TechMgr.Datastore.GameDb.OutterStageOrder * 5) + (float)PlayerScore - 25f, 40f);
-				PlayerSideFrameInterval *= BiasFormula(0.9f, 0.71f, (float)(TechMgr.Datastore.GameDb.OutterStageOrder * 5) + (float)PlayerScore - 25f, 40f);
-				EnemySideFrameInterval *= BiasFormula(0.9f, 0.71f, (float)(TechMgr.Datastore.GameDb.OutterStageOrder * 5) + (float)PlayerScore - 25f, 40f);
+				MiddleFrameInterval *= BiasFormula(0.8f, 0.71f, TechMgr.Datastore.GameDb.OutterStageOrder * 5 + PlayerScore - 25f, 40f);
+				PlayerSideFrameInterval *= BiasFormula(0.9f, 0.71f, TechMgr.Datastore.GameDb.OutterStageOrder * 5 + PlayerScore - 25f, 40f);
+				EnemySideFrameInterval *= BiasFormula(0.9f, 0.71f, TechMgr.Datastore.GameDb.OutterStageOrder * 5 + PlayerScore - 25f, 40f);
 			}
 			else if (TechMgr.Datastore.GameDb.OutterStageOrder == 7)
 			{
@@ -644,20 +637,20 @@ public class ConcentrateModeScene : BaseScene
 			if (TechMgr.Datastore.GameDb.OutterStageOrder < 3)
 			{
 				MiddleFrameInterval *= BiasFormula(1f, 0.92f, TechMgr.Datastore.GameDb.OutterStageOrder * 5 + PlayerScore, 15f);
-				PlayerSideFrameInterval *= BiasFormula(1.6f, 1.2f, (float)(TechMgr.Datastore.GameDb.OutterStageOrder * 5) + (float)PlayerScore, 15f);
+				PlayerSideFrameInterval *= BiasFormula(1.6f, 1.2f, TechMgr.Datastore.GameDb.OutterStageOrder * 5 + PlayerScore, 15f);
 				EnemySideFrameInterval *= BiasFormula(1.6f, 1.2f, TechMgr.Datastore.GameDb.OutterStageOrder * 5 + PlayerScore, 15f);
 			}
 			else if (TechMgr.Datastore.GameDb.OutterStageOrder >= 3 && TechMgr.Datastore.GameDb.OutterStageOrder < 5)
 			{
 				MiddleFrameInterval *= BiasFormula(0.92f, 0.88f, TechMgr.Datastore.GameDb.OutterStageOrder * 5 + PlayerScore - 15, 30f);
-				PlayerSideFrameInterval *= BiasFormula(1.2f, 0.95f, (float)(TechMgr.Datastore.GameDb.OutterStageOrder * 5) + (float)PlayerScore - 15f, 30f);
-				EnemySideFrameInterval *= BiasFormula(1.2f, 0.95f, (float)(TechMgr.Datastore.GameDb.OutterStageOrder * 5) + (float)PlayerScore - 15f, 30f);
+				PlayerSideFrameInterval *= BiasFormula(1.2f, 0.95f, TechMgr.Datastore.GameDb.OutterStageOrder * 5 + PlayerScore - 15f, 30f);
+				EnemySideFrameInterval *= BiasFormula(1.2f, 0.95f, TechMgr.Datastore.GameDb.OutterStageOrder * 5 + PlayerScore - 15f, 30f);
 			}
 			else if (TechMgr.Datastore.GameDb.OutterStageOrder >= 5 && TechMgr.Datastore.GameDb.OutterStageOrder < 7)
 			{
-				MiddleFrameInterval *= BiasFormula(0.88f, 0.74f, (float)(TechMgr.Datastore.GameDb.OutterStageOrder * 5) + (float)PlayerScore - 45f, 40f);
-				PlayerSideFrameInterval *= BiasFormula(0.95f, 0.74f, (float)(TechMgr.Datastore.GameDb.OutterStageOrder * 5) + (float)PlayerScore - 45f, 40f);
-				EnemySideFrameInterval *= BiasFormula(0.95f, 0.74f, (float)(TechMgr.Datastore.GameDb.OutterStageOrder * 5) + (float)PlayerScore - 45f, 40f);
+				MiddleFrameInterval *= BiasFormula(0.88f, 0.74f, TechMgr.Datastore.GameDb.OutterStageOrder * 5 + PlayerScore - 45f, 40f);
+				PlayerSideFrameInterval *= BiasFormula(0.95f, 0.74f, TechMgr.Datastore.GameDb.OutterStageOrder * 5 + PlayerScore - 45f, 40f);
+				EnemySideFrameInterval *= BiasFormula(0.95f, 0.74f, TechMgr.Datastore.GameDb.OutterStageOrder * 5 + PlayerScore - 45f, 40f);
 			}
 			else if (TechMgr.Datastore.GameDb.OutterStageOrder == 7)
 			{
@@ -682,20 +675,20 @@ public class ConcentrateModeScene : BaseScene
 			if (TechMgr.Datastore.GameDb.OutterStageOrder < 3)
 			{
 				MiddleFrameInterval *= BiasFormula(1f, 0.92f, TechMgr.Datastore.GameDb.OutterStageOrder * 5 + PlayerScore, 15f);
-				PlayerSideFrameInterval *= BiasFormula(1.6f, 1.2f, (float)(TechMgr.Datastore.GameDb.OutterStageOrder * 5) + (float)PlayerScore, 15f);
+				PlayerSideFrameInterval *= BiasFormula(1.6f, 1.2f, TechMgr.Datastore.GameDb.OutterStageOrder * 5 + PlayerScore, 15f);
 				EnemySideFrameInterval *= BiasFormula(1.6f, 1.2f, TechMgr.Datastore.GameDb.OutterStageOrder * 5 + PlayerScore, 15f);
 			}
 			else if (TechMgr.Datastore.GameDb.OutterStageOrder >= 3 && TechMgr.Datastore.GameDb.OutterStageOrder < 5)
 			{
 				MiddleFrameInterval *= BiasFormula(0.92f, 0.88f, TechMgr.Datastore.GameDb.OutterStageOrder * 5 + PlayerScore - 15, 30f);
-				PlayerSideFrameInterval *= BiasFormula(1.2f, 0.95f, (float)(TechMgr.Datastore.GameDb.OutterStageOrder * 5) + (float)PlayerScore - 15f, 30f);
-				EnemySideFrameInterval *= BiasFormula(1.2f, 0.95f, (float)(TechMgr.Datastore.GameDb.OutterStageOrder * 5) + (float)PlayerScore - 15f, 30f);
+				PlayerSideFrameInterval *= BiasFormula(1.2f, 0.95f, TechMgr.Datastore.GameDb.OutterStageOrder * 5 + PlayerScore - 15f, 30f);
+				EnemySideFrameInterval *= BiasFormula(1.2f, 0.95f, TechMgr.Datastore.GameDb.OutterStageOrder * 5 + PlayerScore - 15f, 30f);
 			}
 			else if (TechMgr.Datastore.GameDb.OutterStageOrder >= 5 && TechMgr.Datastore.GameDb.OutterStageOrder < 7)
 			{
-				MiddleFrameInterval *= BiasFormula(0.88f, 0.78f, (float)(TechMgr.Datastore.GameDb.OutterStageOrder * 5) + (float)PlayerScore - 45f, 40f);
-				PlayerSideFrameInterval *= BiasFormula(0.95f, 0.78f, (float)(TechMgr.Datastore.GameDb.OutterStageOrder * 5) + (float)PlayerScore - 45f, 40f);
-				EnemySideFrameInterval *= BiasFormula(0.95f, 0.78f, (float)(TechMgr.Datastore.GameDb.OutterStageOrder * 5) + (float)PlayerScore - 45f, 40f);
+				MiddleFrameInterval *= BiasFormula(0.88f, 0.78f, TechMgr.Datastore.GameDb.OutterStageOrder * 5 + PlayerScore - 45f, 40f);
+				PlayerSideFrameInterval *= BiasFormula(0.95f, 0.78f, TechMgr.Datastore.GameDb.OutterStageOrder * 5 + PlayerScore - 45f, 40f);
+				EnemySideFrameInterval *= BiasFormula(0.95f, 0.78f, TechMgr.Datastore.GameDb.OutterStageOrder * 5 + PlayerScore - 45f, 40f);
 			}
 			else if (TechMgr.Datastore.GameDb.OutterStageOrder == 7)
 			{
@@ -720,20 +713,20 @@ public class ConcentrateModeScene : BaseScene
 			if (TechMgr.Datastore.GameDb.OutterStageOrder < 3)
 			{
 				MiddleFrameInterval *= BiasFormula(1f, 0.92f, TechMgr.Datastore.GameDb.OutterStageOrder * 5 + PlayerScore, 15f);
-				PlayerSideFrameInterval *= BiasFormula(1.6f, 1.2f, (float)(TechMgr.Datastore.GameDb.OutterStageOrder * 5) + (float)PlayerScore, 15f);
+				PlayerSideFrameInterval *= BiasFormula(1.6f, 1.2f, TechMgr.Datastore.GameDb.OutterStageOrder * 5 + PlayerScore, 15f);
 				EnemySideFrameInterval *= BiasFormula(1.6f, 1.2f, TechMgr.Datastore.GameDb.OutterStageOrder * 5 + PlayerScore, 15f);
 			}
 			else if (TechMgr.Datastore.GameDb.OutterStageOrder >= 3 && TechMgr.Datastore.GameDb.OutterStageOrder < 5)
 			{
 				MiddleFrameInterval *= BiasFormula(0.92f, 0.88f, TechMgr.Datastore.GameDb.OutterStageOrder * 5 + PlayerScore - 15, 30f);
-				PlayerSideFrameInterval *= BiasFormula(1.2f, 0.95f, (float)(TechMgr.Datastore.GameDb.OutterStageOrder * 5) + (float)PlayerScore - 15f, 30f);
-				EnemySideFrameInterval *= BiasFormula(1.2f, 0.95f, (float)(TechMgr.Datastore.GameDb.OutterStageOrder * 5) + (float)PlayerScore - 15f, 30f);
+				PlayerSideFrameInterval *= BiasFormula(1.2f, 0.95f, TechMgr.Datastore.GameDb.OutterStageOrder * 5 + PlayerScore - 15f, 30f);
+				EnemySideFrameInterval *= BiasFormula(1.2f, 0.95f, TechMgr.Datastore.GameDb.OutterStageOrder * 5 + PlayerScore - 15f, 30f);
 			}
 			else if (TechMgr.Datastore.GameDb.OutterStageOrder >= 5 && TechMgr.Datastore.GameDb.OutterStageOrder < 7)
 			{
-				MiddleFrameInterval *= BiasFormula(0.88f, 0.78f, (float)(TechMgr.Datastore.GameDb.OutterStageOrder * 5) + (float)PlayerScore - 45f, 40f);
-				PlayerSideFrameInterval *= BiasFormula(0.95f, 0.78f, (float)(TechMgr.Datastore.GameDb.OutterStageOrder * 5) + (float)PlayerScore - 45f, 40f);
-				EnemySideFrameInterval *= BiasFormula(0.95f, 0.76f, (float)(TechMgr.Datastore.GameDb.OutterStageOrder * 5) + (float)PlayerScore - 45f, 40f);
+				MiddleFrameInterval *= BiasFormula(0.88f, 0.78f, TechMgr.Datastore.GameDb.OutterStageOrder * 5 + PlayerScore - 45f, 40f);
+				PlayerSideFrameInterval *= BiasFormula(0.95f, 0.78f, TechMgr.Datastore.GameDb.OutterStageOrder * 5 + PlayerScore - 45f, 40f);
+				EnemySideFrameInterval *= BiasFormula(0.95f, 0.76f, TechMgr.Datastore.GameDb.OutterStageOrder * 5 + PlayerScore - 45f, 40f);
 			}
 			else if (TechMgr.Datastore.GameDb.OutterStageOrder == 7)
 			{
@@ -762,23 +755,23 @@ public class ConcentrateModeScene : BaseScene
 		// Sets the tier from total early retries: 0 to 1 gives tier 1 (0.3), 2 gives tier 2
 		// (0.45), 3 gives tier 3 (0.45), and more than 3 gives tier 4 (0.7). The result is saved
 		// right away.
-		int num = TechMgr.Datastore.GameDb.Tutorial_RetryCount + TechMgr.Datastore.GameDb.StageRetryCount[0];
-		if (num <= 1)
+		int totalRetryCount = TechMgr.Datastore.GameDb.Tutorial_RetryCount + TechMgr.Datastore.GameDb.StageRetryCount[0];
+		if (totalRetryCount <= 1)
 		{
 			TechMgr.Datastore.GameDb.UserLevelType = 1;
 			TechMgr.Datastore.GameDb.UserBiasPercentage = 0.3f;
 		}
-		else if (num > 1 && num <= 2)
+		else if (totalRetryCount > 1 && totalRetryCount <= 2)
 		{
 			TechMgr.Datastore.GameDb.UserLevelType = 2;
 			TechMgr.Datastore.GameDb.UserBiasPercentage = 0.45f;
 		}
-		else if (num > 2 && num <= 3)
+		else if (totalRetryCount > 2 && totalRetryCount <= 3)
 		{
 			TechMgr.Datastore.GameDb.UserLevelType = 3;
 			TechMgr.Datastore.GameDb.UserBiasPercentage = 0.45f;
 		}
-		else if (num > 3)
+		else if (totalRetryCount > 3)
 		{
 			TechMgr.Datastore.GameDb.UserLevelType = 4;
 			TechMgr.Datastore.GameDb.UserBiasPercentage = 0.7f;
@@ -811,19 +804,19 @@ public class ConcentrateModeScene : BaseScene
 		// tiers.
 		if (TechMgr.Datastore.GameDb.UserLevelType == 1)
 		{
-			TechMgr.Datastore.GameDb.UserBiasPercentage = TechMgr.Datastore.GameDb.Fast_BiasPercentage - (float)(TechMgr.Datastore.GameDb.BiasPercentagePivot / 5) * 0.025f;
+			TechMgr.Datastore.GameDb.UserBiasPercentage = TechMgr.Datastore.GameDb.Fast_BiasPercentage - (TechMgr.Datastore.GameDb.BiasPercentagePivot / 5) * 0.025f;
 		}
 		else if (TechMgr.Datastore.GameDb.UserLevelType == 2)
 		{
-			TechMgr.Datastore.GameDb.UserBiasPercentage = TechMgr.Datastore.GameDb.Middle_BiasPercentage - (float)(TechMgr.Datastore.GameDb.BiasPercentagePivot / 4) * 0.03f;
+			TechMgr.Datastore.GameDb.UserBiasPercentage = TechMgr.Datastore.GameDb.Middle_BiasPercentage - (TechMgr.Datastore.GameDb.BiasPercentagePivot / 4) * 0.03f;
 		}
 		else if (TechMgr.Datastore.GameDb.UserLevelType == 3)
 		{
-			TechMgr.Datastore.GameDb.UserBiasPercentage = TechMgr.Datastore.GameDb.MiddleHigh_BiasPercentage - (float)(TechMgr.Datastore.GameDb.BiasPercentagePivot / 4) * 0.03f;
+			TechMgr.Datastore.GameDb.UserBiasPercentage = TechMgr.Datastore.GameDb.MiddleHigh_BiasPercentage - (TechMgr.Datastore.GameDb.BiasPercentagePivot / 4) * 0.03f;
 		}
 		else if (TechMgr.Datastore.GameDb.UserLevelType == 4)
 		{
-			TechMgr.Datastore.GameDb.UserBiasPercentage = TechMgr.Datastore.GameDb.Slow_BiasPercentage - (float)(TechMgr.Datastore.GameDb.BiasPercentagePivot / 4) * 0.027f;
+			TechMgr.Datastore.GameDb.UserBiasPercentage = TechMgr.Datastore.GameDb.Slow_BiasPercentage - (TechMgr.Datastore.GameDb.BiasPercentagePivot / 4) * 0.027f;
 		}
 		// Floors the bias at 0.095 for tier 4, at 0.091 for stages 10 to 15, and at 0.09
 		// otherwise.
@@ -1273,8 +1266,8 @@ public class ConcentrateModeScene : BaseScene
 		{
 			// Widens the button to half the screen width in units of a 2272-high reference, minus
 			// 57. For 1080x1920: 540 / (1920 / 2272) - 57 ≈ 582.
-			HitLeftBtnImage.rectTransform.sizeDelta = new Vector2((float)Screen.width / 2f / ((float)Screen.height / 2272f) - 57f, HitLeftBtnImage.rectTransform.sizeDelta.y);
-			HitLeftBtnShadowImage.rectTransform.sizeDelta = new Vector2((float)Screen.width / 2f / ((float)Screen.height / 2272f) - 57f, HitLeftBtnShadowImage.rectTransform.sizeDelta.y);
+			HitLeftBtnImage.rectTransform.sizeDelta = new Vector2(Screen.width / 2f / (Screen.height / 2272f) - 57f, HitLeftBtnImage.rectTransform.sizeDelta.y);
+			HitLeftBtnShadowImage.rectTransform.sizeDelta = new Vector2(Screen.width / 2f / (Screen.height / 2272f) - 57f, HitLeftBtnShadowImage.rectTransform.sizeDelta.y);
 		}
 	}
 

@@ -271,9 +271,9 @@ public class EyesightModeScene : BaseScene
         {
             // The integer Random.Range excludes its maximum, so this yields 1, 2 or 3: A1 two
             // times in three, A3 one time in three. The result overrides the table lookup above.
-            var rndInt = Random.Range(1, 4);
+            var rand = Random.Range(1, 4);
 
-            if (rndInt >= 2)
+            if (rand >= 2)
                 BTCore.ManAHitPos = "A1";
             else
                 BTCore.ManAHitPos = "A3";
@@ -369,10 +369,10 @@ public class EyesightModeScene : BaseScene
         #endregion Final round
 
         // The integer Range(0, 2) returns 0 or 1, an even left/right pick.
-        int tmpIndex = UnityEngine.Random.Range(0, 2);
+        int rand = UnityEngine.Random.Range(0, 2);
         if (TechMgr.Datastore.GameDb.OutterStageOrder > 1)
         {
-            if (tmpIndex == 0)
+            if (rand == 0)
             {
                 BTCore.ManBNextPos = BTCore.ManStandingInfoList_Galaxy.Find(x => x.From == BTCore.ManAHitPos).ToLeft;
             }
@@ -383,7 +383,7 @@ public class EyesightModeScene : BaseScene
         }
         else
         {
-            if (tmpIndex == 0)
+            if (rand == 0)
             {
                 BTCore.ManBNextPos = BTCore.ManStandingInfoList_Normal.Find(x => x.From == BTCore.ManAHitPos).ToLeft;
             }
@@ -876,24 +876,24 @@ public class EyesightModeScene : BaseScene
     /// </summary>
     public void SetUserLevel()
     {
-        int retriedCount = TechMgr.Datastore.GameDb.Tutorial_RetryCount + TechMgr.Datastore.GameDb.StageRetryCount[0];
+        int totalRetryCount = TechMgr.Datastore.GameDb.Tutorial_RetryCount + TechMgr.Datastore.GameDb.StageRetryCount[0];
 
-        if (retriedCount <= 1)
+        if (totalRetryCount <= 1)
         {
             TechMgr.Datastore.GameDb.UserLevelType = 1;
             TechMgr.Datastore.GameDb.UserBiasPercentage = 0.3f;
         }
-        else if (retriedCount > 1 && retriedCount <= 2)
+        else if (totalRetryCount > 1 && totalRetryCount <= 2)
         {
             TechMgr.Datastore.GameDb.UserLevelType = 2;
             TechMgr.Datastore.GameDb.UserBiasPercentage = 0.45f;
         }
-        else if (retriedCount > 2 && retriedCount <= 3)
+        else if (totalRetryCount > 2 && totalRetryCount <= 3)
         {
             TechMgr.Datastore.GameDb.UserLevelType = 3;
             TechMgr.Datastore.GameDb.UserBiasPercentage = 0.45f;
         }
-        else if (retriedCount > 3)
+        else if (totalRetryCount > 3)
         {
             TechMgr.Datastore.GameDb.UserLevelType = 4;
             TechMgr.Datastore.GameDb.UserBiasPercentage = 0.7f;

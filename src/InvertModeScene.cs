@@ -232,9 +232,9 @@ public class InvertModeScene : BaseScene
         // Speed-up within a 16-round cycle: middle goes from ×1 at round 0 to ×0.4 at round 15, so
         // about 0.0191 drops to about 0.0076. Player side goes from ×1.6 to ×0.66 and enemy side
         // from ×1.6 to ×0.72.
-        MiddleFrameInterval *= Mathf.Lerp(1f, 0.4f, (float)RoundCount / 15f);
-        PlayerSideFrameInterval *= Mathf.Lerp(1.6f, 0.66f, (float)RoundCount / 15f);
-        EnemySideFrameInterval *= Mathf.Lerp(1.6f, 0.72f, (float)RoundCount / 15f);
+        MiddleFrameInterval *= Mathf.Lerp(1f, 0.4f, RoundCount / 15f);
+        PlayerSideFrameInterval *= Mathf.Lerp(1.6f, 0.66f, RoundCount / 15f);
+        EnemySideFrameInterval *= Mathf.Lerp(1.6f, 0.72f, RoundCount / 15f);
 
         if (CurRoundData.IsFromLeft)
         {
@@ -247,11 +247,11 @@ public class InvertModeScene : BaseScene
 
         if (BTCore.ManBCurPos == "B2")
         {
-            // Random.Range with ints excludes the upper bound, so dummy is 1, 2 or 3. That sends
+            // Random.Range with ints excludes the upper bound, so rand is 1, 2 or 3. That sends
             // the ball to A1 two times in three and to A3 one time in three, overriding the
             // left/right choice above.
-            int dummy = UnityEngine.Random.Range(1, 4);
-            if (dummy >= 2)
+            int rand = UnityEngine.Random.Range(1, 4);
+            if (rand >= 2)
             {
                 BTCore.ManAHitPos = "A1";
             }
@@ -294,8 +294,8 @@ public class InvertModeScene : BaseScene
             {
                 // Mathf.Lerp clamps t to [0,1], so RoundCount / 10 gives the same result for every
                 // round from 10 to 15. Only rounds 0–9 get faster here.
-                BTCore.SetFromBallFrameInterval(Mathf.Lerp(MiddleFrameInterval * 0.4f, MiddleFrameInterval * 0.24f, (float)RoundCount / 10f));
-                PlayerSideFrameInterval = Mathf.Lerp(PlayerSideFrameInterval * 0.74f, PlayerSideFrameInterval * 0.64f, (float)RoundCount / 10f);
+                BTCore.SetFromBallFrameInterval(Mathf.Lerp(MiddleFrameInterval * 0.4f, MiddleFrameInterval * 0.24f, RoundCount / 10f));
+                PlayerSideFrameInterval = Mathf.Lerp(PlayerSideFrameInterval * 0.74f, PlayerSideFrameInterval * 0.64f, RoundCount / 10f);
             }
             else
             {
@@ -320,16 +320,14 @@ public class InvertModeScene : BaseScene
         // 10 flips ones 9→0 and tens 0→1.
         if (PlayerScore % 10 != digit_one)
         {
-            int Dummmy1 = (PlayerScore % 10);
-            ScorePad_one.Flip(digit_one, Dummmy1);
-            digit_one = (PlayerScore % 10);
+            ScorePad_one.Flip(digit_one, PlayerScore % 10);
+            digit_one = PlayerScore % 10;
         }
 
         if (PlayerScore % 100 / 10 != digit_ten)
         {
-            int Dummmy10 = (PlayerScore % 100 / 10);
-            ScorePad_ten.Flip(digit_ten, Dummmy10);
-            digit_ten = (PlayerScore % 100 / 10);
+            ScorePad_ten.Flip(digit_ten, PlayerScore % 100 / 10);
+            digit_ten = PlayerScore % 100 / 10;
         }
 
         // Random.Range(0, 2) yields 0 or 1, a coin flip between the left and right targets of the
@@ -884,20 +882,20 @@ public class InvertModeScene : BaseScene
             // Type 1 loses 0.025 per 5 pivot points: a pivot of 15 subtracts 0.075 from
             // Fast_BiasPercentage. Types 2 and 3 lose 0.03 per 4 points and type 4 loses 0.027 per
             // 4.
-            TechMgr.Datastore.GameDb.UserBiasPercentage = TechMgr.Datastore.GameDb.Fast_BiasPercentage - (((float)TechMgr.Datastore.GameDb.BiasPercentagePivot / 5f) * 0.025f);
+            TechMgr.Datastore.GameDb.UserBiasPercentage = TechMgr.Datastore.GameDb.Fast_BiasPercentage - ((TechMgr.Datastore.GameDb.BiasPercentagePivot / 5f) * 0.025f);
 
         }
         else if (TechMgr.Datastore.GameDb.UserLevelType == 2)
         {
-            TechMgr.Datastore.GameDb.UserBiasPercentage = TechMgr.Datastore.GameDb.Middle_BiasPercentage - (((float)TechMgr.Datastore.GameDb.BiasPercentagePivot / 4f) * 0.03f);
+            TechMgr.Datastore.GameDb.UserBiasPercentage = TechMgr.Datastore.GameDb.Middle_BiasPercentage - ((TechMgr.Datastore.GameDb.BiasPercentagePivot / 4f) * 0.03f);
         }
         else if (TechMgr.Datastore.GameDb.UserLevelType == 3)
         {
-            TechMgr.Datastore.GameDb.UserBiasPercentage = TechMgr.Datastore.GameDb.MiddleHigh_BiasPercentage - (((float)TechMgr.Datastore.GameDb.BiasPercentagePivot / 4f) * 0.03f);
+            TechMgr.Datastore.GameDb.UserBiasPercentage = TechMgr.Datastore.GameDb.MiddleHigh_BiasPercentage - ((TechMgr.Datastore.GameDb.BiasPercentagePivot / 4f) * 0.03f);
         }
         else if (TechMgr.Datastore.GameDb.UserLevelType == 4)
         {
-            TechMgr.Datastore.GameDb.UserBiasPercentage = TechMgr.Datastore.GameDb.Slow_BiasPercentage - (((float)TechMgr.Datastore.GameDb.BiasPercentagePivot / 4f) * 0.027f);
+            TechMgr.Datastore.GameDb.UserBiasPercentage = TechMgr.Datastore.GameDb.Slow_BiasPercentage - ((TechMgr.Datastore.GameDb.BiasPercentagePivot / 4f) * 0.027f);
         }
 
         // Floor on the bias: 0.095 for type 4, 0.091 for stage orders 10–15, 0.09 otherwise.

@@ -189,11 +189,11 @@ public class ModeSceneBase : BaseScene
 
             if (BTCore.ManBCurPos == "B2")
             {
-                // Random.Range with ints excludes the maximum, so tt is 1, 2 or 3. From B2 the
+                // Random.Range with ints excludes the maximum, so rand is 1, 2 or 3. From B2 the
                 // ball goes to A1 two times in three and to A3 one time in three, whatever the
                 // table lookup gave.
-                int tt = UnityEngine.Random.Range(1, 4);
-                if (tt >= 2)
+                int rand = UnityEngine.Random.Range(1, 4);
+                if (rand >= 2)
                 {
                     BTCore.ManAHitPos = "A1";
                 }
@@ -926,25 +926,25 @@ public class ModeSceneBase : BaseScene
         // StageRetryCount is indexed by stage * 5 + PlayerScore, so slot 0 counts losses on stage
         // 0 before the first point. More retries give a higher level type and a higher percentage,
         // which means a slower ball.
-        int sum = TechMgr.Datastore.GameDb.Tutorial_RetryCount + TechMgr.Datastore.GameDb.StageRetryCount[0];
-        // Mapping of sum to level: 0 or 1 gives type 1 at 0.3, 2 gives type 2 at 0.45, 3 gives
+        int totalRetryCount = TechMgr.Datastore.GameDb.Tutorial_RetryCount + TechMgr.Datastore.GameDb.StageRetryCount[0];
+        // Mapping of the total to level: 0 or 1 gives type 1 at 0.3, 2 gives type 2 at 0.45, 3 gives
         // type 3 at 0.45, and 4 or more gives type 4 at 0.7.
-        if (sum <= 1)
+        if (totalRetryCount <= 1)
         {
             TechMgr.Datastore.GameDb.UserLevelType = 1;
             TechMgr.Datastore.GameDb.UserBiasPercentage = 0.3f;
         }
-        else if (sum > 1 && sum <= 2)
+        else if (totalRetryCount > 1 && totalRetryCount <= 2)
         {
             TechMgr.Datastore.GameDb.UserLevelType = 2;
             TechMgr.Datastore.GameDb.UserBiasPercentage = 0.45f;
         }
-        else if (sum > 2 && sum <= 3)
+        else if (totalRetryCount > 2 && totalRetryCount <= 3)
         {
             TechMgr.Datastore.GameDb.UserLevelType = 3;
             TechMgr.Datastore.GameDb.UserBiasPercentage = 0.45f;
         }
-        else if (sum > 3)
+        else if (totalRetryCount > 3)
         {
             TechMgr.Datastore.GameDb.UserLevelType = 4;
             TechMgr.Datastore.GameDb.UserBiasPercentage = 0.7f;
@@ -972,13 +972,13 @@ public class ModeSceneBase : BaseScene
         // keeps the division in floating point. For example, a pivot of 10 on level type 1
         // subtracts 10 / 5 * 0.025 = 0.05 from Fast_BiasPercentage.
         if (TechMgr.Datastore.GameDb.UserLevelType == 1)
-            TechMgr.Datastore.GameDb.UserBiasPercentage = TechMgr.Datastore.GameDb.Fast_BiasPercentage - (float)(TechMgr.Datastore.GameDb.BiasPercentagePivot / 5f) * 0.025f;
+            TechMgr.Datastore.GameDb.UserBiasPercentage = TechMgr.Datastore.GameDb.Fast_BiasPercentage - TechMgr.Datastore.GameDb.BiasPercentagePivot / 5f * 0.025f;
         else if (TechMgr.Datastore.GameDb.UserLevelType == 2)
-            TechMgr.Datastore.GameDb.UserBiasPercentage = TechMgr.Datastore.GameDb.Middle_BiasPercentage - (float)(TechMgr.Datastore.GameDb.BiasPercentagePivot / 4f) * 0.030f;
+            TechMgr.Datastore.GameDb.UserBiasPercentage = TechMgr.Datastore.GameDb.Middle_BiasPercentage - TechMgr.Datastore.GameDb.BiasPercentagePivot / 4f * 0.030f;
         else if (TechMgr.Datastore.GameDb.UserLevelType == 3)
-            TechMgr.Datastore.GameDb.UserBiasPercentage = TechMgr.Datastore.GameDb.MiddleHigh_BiasPercentage - (float)(TechMgr.Datastore.GameDb.BiasPercentagePivot / 4f) * 0.030f;
+            TechMgr.Datastore.GameDb.UserBiasPercentage = TechMgr.Datastore.GameDb.MiddleHigh_BiasPercentage - TechMgr.Datastore.GameDb.BiasPercentagePivot / 4f * 0.030f;
         else if (TechMgr.Datastore.GameDb.UserLevelType == 4)
-            TechMgr.Datastore.GameDb.UserBiasPercentage = TechMgr.Datastore.GameDb.Slow_BiasPercentage - (float)(TechMgr.Datastore.GameDb.BiasPercentagePivot / 4f) * 0.027f;
+            TechMgr.Datastore.GameDb.UserBiasPercentage = TechMgr.Datastore.GameDb.Slow_BiasPercentage - TechMgr.Datastore.GameDb.BiasPercentagePivot / 4f * 0.027f;
 
         // These are floors on the percentage: 0.095 for type 4, and otherwise 0.09 (0.091 on
         // stages 10 to 15). They stop repeated wins from shrinking the intervals toward their

@@ -48,7 +48,7 @@ public class OGBackdoorPanelScript : MonoBehaviour {
   }
   public delegate void OnClickEvent();
   public void AddButton(string label, OnClickEvent onClickMethod) {
-    GameObject gobj = Instantiate(Resources.Load<GameObject>("OGBackdoorButton")) as GameObject;
+    GameObject gobj = Instantiate(Resources.Load<GameObject>("OGBackdoorButton"));
     Button button = gobj.GetComponent<Button>();
     button.GetComponentInChildren<Text>().text = label;
     button.onClick.AddListener(() => {
@@ -62,7 +62,7 @@ public class OGBackdoorPanelScript : MonoBehaviour {
 
   }
   public Text AddButtonAndGetText(string label, OnClickEvent onClickMethod) {
-    GameObject gobj = Instantiate(Resources.Load<GameObject>("OGBackdoorButton")) as GameObject;
+    GameObject gobj = Instantiate(Resources.Load<GameObject>("OGBackdoorButton"));
     Button button = gobj.GetComponent<Button>();
     Text buttonText = button.GetComponentInChildren<Text>();
     buttonText.text = label;
@@ -79,14 +79,14 @@ public class OGBackdoorPanelScript : MonoBehaviour {
 
   private OGBackdoorTitleScript m_currTitle;
   public void AddTitle(string label) {
-    GameObject gobj = Instantiate(Resources.Load<GameObject>("OGBackdoorTitle")) as GameObject;
+    GameObject gobj = Instantiate(Resources.Load<GameObject>("OGBackdoorTitle"));
     gobj.GetComponent<Text>().text = label;
     gobj.transform.SetParent(contentPanel, false);
 
     this.m_currTitle = gobj.GetComponent<OGBackdoorTitleScript>();
   }
   public void AddSpacing() {
-    GameObject gobj = Instantiate(Resources.Load<GameObject>("OGBackdoorSpacing")) as GameObject;
+    GameObject gobj = Instantiate(Resources.Load<GameObject>("OGBackdoorSpacing"));
     gobj.transform.SetParent(contentPanel, false);
     if (this.m_currTitle != null) {
       this.m_currTitle.m_objs.Add(gobj);
@@ -95,7 +95,7 @@ public class OGBackdoorPanelScript : MonoBehaviour {
   }
   public delegate void OnEndEditEvent(string str);
   public void AddInputField(string placeholderStr, string defaultText, OnEndEditEvent onEndEditMethod) {
-    GameObject gobj = Instantiate(Resources.Load<GameObject>("OGBackdoorInputField")) as GameObject;
+    GameObject gobj = Instantiate(Resources.Load<GameObject>("OGBackdoorInputField"));
     InputField inputField = gobj.GetComponent<InputField>();
     Transform placeholderTransform = gobj.transform.Find("Placeholder");
     Text placeholder = placeholderTransform.GetComponent<Text>();

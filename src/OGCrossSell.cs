@@ -596,14 +596,14 @@ public class OGCrossSell : BasePlugin, IOGCrossSell
                                 
                                 // LoadImage resizes the texture to the decoded image, so the 2x2
                                 // size here is only a placeholder.
-                                Texture2D tempText = new Texture2D(2, 2, TextureFormat.RGB24, false);
+                                Texture2D texture = new Texture2D(2, 2, TextureFormat.RGB24, false);
                                 // LoadImage reports a file it cannot decode by returning false.
-                                if (!tempText.LoadImage(imageData)) {
+                                if (!texture.LoadImage(imageData)) {
                                     throw new Exception("not a PNG or JPG image");
                                 }
                                 // The pivot sits at the centre of the sprite, and the rect covers
                                 // the full decoded image.
-                                this.cachedSprite = Sprite.Create(tempText, new Rect(0, 0, tempText.width, tempText.height), new Vector2(0.5f, 0.5f));
+                                this.cachedSprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
                                 
                                 // Set only after a successful decode, so a failed load leaves the
                                 // previous sprite and key together.

@@ -2261,27 +2261,27 @@ public class RivalModeScene : BaseScene
     {
         // StageRetryCount[0] is the slot for stage 0 at 0 points; the index is stage * 5 +
         // PlayerScore, as written in LoseAnim.
-        int testValue = TechMgr.Datastore.GameDb.Tutorial_RetryCount + TechMgr.Datastore.GameDb.StageRetryCount[0];
+        int totalRetryCount = TechMgr.Datastore.GameDb.Tutorial_RetryCount + TechMgr.Datastore.GameDb.StageRetryCount[0];
 
         // 0 or 1 failures gives type 1 with bias 0.30; 2 gives type 2, 0.45; 3 gives type 3, 0.45;
         // 4 or more gives type 4, 0.7. Types 2 and 3 start with the same bias but later use
         // different base fields and stage multipliers.
-        if (testValue <= 1)
+        if (totalRetryCount <= 1)
         {
             TechMgr.Datastore.GameDb.UserLevelType = 1;
             TechMgr.Datastore.GameDb.UserBiasPercentage = 0.30f;
         }
-        else if (testValue > 1 && testValue <= 2)
+        else if (totalRetryCount > 1 && totalRetryCount <= 2)
         {
             TechMgr.Datastore.GameDb.UserLevelType = 2;
             TechMgr.Datastore.GameDb.UserBiasPercentage = 0.45f;
         }
-        else if (testValue > 2 && testValue <= 3)
+        else if (totalRetryCount > 2 && totalRetryCount <= 3)
         {
             TechMgr.Datastore.GameDb.UserLevelType = 3;
             TechMgr.Datastore.GameDb.UserBiasPercentage = 0.45f;
         }
-        else if (testValue > 3)
+        else if (totalRetryCount > 3)
         {
             TechMgr.Datastore.GameDb.UserLevelType = 4;
             TechMgr.Datastore.GameDb.UserBiasPercentage = 0.7f;
@@ -2327,19 +2327,19 @@ public class RivalModeScene : BaseScene
         // which is the base minus 0.05. A negative pivot pushes the bias above its base.
         if (TechMgr.Datastore.GameDb.UserLevelType == 1)
         {
-            TechMgr.Datastore.GameDb.UserBiasPercentage = TechMgr.Datastore.GameDb.Fast_BiasPercentage - ((float)(TechMgr.Datastore.GameDb.BiasPercentagePivot / 5) * 0.025f);
+            TechMgr.Datastore.GameDb.UserBiasPercentage = TechMgr.Datastore.GameDb.Fast_BiasPercentage - ((TechMgr.Datastore.GameDb.BiasPercentagePivot / 5) * 0.025f);
         }
         else if (TechMgr.Datastore.GameDb.UserLevelType == 2)
         {
-            TechMgr.Datastore.GameDb.UserBiasPercentage = TechMgr.Datastore.GameDb.Middle_BiasPercentage - ((float)(TechMgr.Datastore.GameDb.BiasPercentagePivot / 4) * 0.030f);
+            TechMgr.Datastore.GameDb.UserBiasPercentage = TechMgr.Datastore.GameDb.Middle_BiasPercentage - ((TechMgr.Datastore.GameDb.BiasPercentagePivot / 4) * 0.030f);
         }
         else if (TechMgr.Datastore.GameDb.UserLevelType == 3)
         {
-            TechMgr.Datastore.GameDb.UserBiasPercentage = TechMgr.Datastore.GameDb.MiddleHigh_BiasPercentage - ((float)(TechMgr.Datastore.GameDb.BiasPercentagePivot / 4) * 0.030f);
+            TechMgr.Datastore.GameDb.UserBiasPercentage = TechMgr.Datastore.GameDb.MiddleHigh_BiasPercentage - ((TechMgr.Datastore.GameDb.BiasPercentagePivot / 4) * 0.030f);
         }
         else if (TechMgr.Datastore.GameDb.UserLevelType == 4)
         {
-            TechMgr.Datastore.GameDb.UserBiasPercentage = TechMgr.Datastore.GameDb.Slow_BiasPercentage - ((float)(TechMgr.Datastore.GameDb.BiasPercentagePivot / 4) * 0.027f);
+            TechMgr.Datastore.GameDb.UserBiasPercentage = TechMgr.Datastore.GameDb.Slow_BiasPercentage - ((TechMgr.Datastore.GameDb.BiasPercentagePivot / 4) * 0.027f);
         }
 
         // Floors the bias so the intervals never drop all the way to their lower bounds. The floor
